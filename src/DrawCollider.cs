@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class DrawCollider : MonoBehaviour {
+
+	void Start () {
+		
+	}
+
+	void Update () {
+		
+	}
+
+    private void OnDrawGizmos()
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class IntroController : MonoBehaviour {
+    public bool HasIntroCompleted;
+    private bool _hasTransitionStarted;
+
+    private TransitionManager _transitionMgr;
+
+	private void Awake () {
+        HasIntroCompleted = false;
+        _hasTransitionStarted = false;
+        _transitionMgr = GameObject.FindGameObjectWithTag("ControlCenter").GetComponent<TransitionManager>();
+	}
+
+	private void Update () {
+	    if (HasIntroCompleted && !_hasTransitionStarted) {
+	        _hasTransitionStarted = true;
+	        //Move onto the main menu
+	        _transitionMgr.JumpToState(2);
+	    }
+	}
+
+    public void SkipBtnClicked() {
+        HasIntroCompleted = true;
+        _hasTransitionStarted = true;
+        _transitionMgr.JumpToState(2);
+        GetComponent<Animator>().StopPlayback();
+    }
+}
