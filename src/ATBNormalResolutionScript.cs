@@ -1,6 +1,14 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum ATB_RES_NORMAL_STATE
+{
+    STATE_NONE,
+    STATE_IN,
+    STATE_SHOW,
+    STATE_OUT
+}
+
 /// <summary>
 /// Result banner that moves through in, show and out phases, each timed by the current animation
 /// clip or by a stay duration.

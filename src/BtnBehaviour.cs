@@ -741,6 +741,9 @@ public class BtnBehaviour : CEMBase
 			WinMenuScript pms = _activePauseMenu.GetComponent<WinMenuScript>();
 			pms.RestartDelegate = RestartGame;
 			pms.ReturnMapDelegate = ReturnToMenu;
+			pms.FacebookDelegate = ShareToFB;
+			pms.TwitterDelegate = ShareToTwitter;
+			pms.WeChatDelegate = ShareToWeChat;
 
 			PlayerData pd = PlayerData.GetInstance();
 			// Bananas and collected ids are credited once, when the menu is built. The null guard

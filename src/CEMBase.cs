@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public delegate void void_cbfunc_float(float ctime);
+
 public class CEMBase : MonoBehaviour {
     private bool _isStartSystemTime;
     private float _timeStamp;

@@ -5,7 +5,7 @@ public class ChachanuAnimation : PlayerAnimation {
 
 	protected override void Awake() {
 		base.Awake();
-		AddStateFunc(PlayerState.Shooting, new void_cbfunc_int(Shooting));
+		AddStateFunc(PlayerAnimationState.STATE_SHOOTING, new void_cbfunc_int(Shooting));
 	}
 	
 	public void Shooting(int prevState) {
@@ -14,15 +14,15 @@ public class ChachanuAnimation : PlayerAnimation {
 		
 		// For any other previous state, track 0 is left empty after Reset.
 		switch(prevState) {
-		case PlayerState.Jumping:
+		case PlayerAnimationState.STATE_UPING:
 			//Jumping
 			_animation.state.SetAnimation(0, "Jump_up_LowerBody", false);
 			break;
-		case PlayerState.Falling:
+		case PlayerAnimationState.STATE_DOWNING:
 			//Falling
 			_animation.state.SetAnimation(0, "Jump_down_LowerBody", false);
 			break;
-		case PlayerState.Walking:
+		case PlayerAnimationState.STATE_RUNNING:
 			//Walking
 			_animation.state.SetAnimation(0, "Run_LowerBody", true);
 			break;
@@ -44,7 +44,7 @@ public class ChachanuAnimation : PlayerAnimation {
 	IEnumerator EndShooting() {
 		// After 0.4 s this forces Walking, whatever the state is by then.
 		yield return new WaitForSeconds(0.4f);
-		SetState(PlayerState.Walking);
+		SetState(PlayerAnimationState.STATE_RUNNING);
 	}
 
 	void ShootingUpgraded() {

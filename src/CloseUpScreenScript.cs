@@ -1,5 +1,13 @@
 using UnityEngine;
 
+public enum CLOSE_UP_SCREEN_STATE
+{
+	STATE_NONE,
+	STATE_DEFAULT,
+	STATE_RESOLUTION,
+	STATE_OUT
+}
+
 public class CloseUpScreenScript : MonoBehaviour 
 {
 	public GameObject EnemyDefault;

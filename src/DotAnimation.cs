@@ -18,9 +18,15 @@ public class DotAnimation : CEMBase {
         _dot2Renderer = transform.FindChild("Dot2").gameObject.GetComponent<Image>();
         _dot3Renderer = transform.FindChild("Dot3").gameObject.GetComponent<Image>();
         _dot4Renderer = transform.FindChild("Dot4").gameObject.GetComponent<Image>();        
+
+        _sfd = new SystemFadeDelegate();
+        _sfd.EndEffectDelegate = EndFadeDelegate;
+        AddUpdateDelegate(_sfd.UpdateDelegate);
     }
 
     public void StartEffect() {
+        HideDots();
+        _sfd.StartLerpToTargetOpacity(_dot1Renderer, 0, 1, 1, 1, false);
     }
 
     public void HideDots() {

@@ -2,6 +2,15 @@ using UnityEngine;
 
 public delegate void void_cbfunc_void();
 
+public enum FINAL_ROUND_STATE {
+    STATE_NONE,
+    STATE_IN,
+    STATE_PRESS,
+    STATE_WON,
+    STATE_LOSE,
+    STATE_OUT
+}
+
 public class FinalRoundScript : MonoBehaviour {
 
     public void_cbfunc_void FinalRoundWonCB;

@@ -10,9 +10,9 @@ public class GagakuAnimation : PlayerAnimation {
 
 	protected override void Awake() {
 		base.Awake();
-		AddStateFunc(PlayerState.OnDig, new void_cbfunc_int(DigSuccess));
-		AddStateFunc(PlayerState.DigFail, new void_cbfunc_int(DigFailed));
-		AddStateFunc(PlayerState.DigDrop, new void_cbfunc_int(DigDrop));
+		AddStateFunc(PlayerAnimationState.STATE_DIG_SUCCESS, new void_cbfunc_int(DigSuccess));
+		AddStateFunc(PlayerAnimationState.STATE_DIG_FAILED, new void_cbfunc_int(DigFailed));
+		AddStateFunc(PlayerAnimationState.STATE_DIG_DROP, new void_cbfunc_int(DigDrop));
 	}
 	
 	public void DigSuccess(int prevState) {
@@ -51,7 +51,7 @@ public class GagakuAnimation : PlayerAnimation {
 		//Wait a bit for the digfail animation to be shown more clearly
 		yield return new WaitForSeconds(0.167f);
 		// If the player leaves DigFail during the 0.167 s wait, the callback is dropped.
-		if(_state == PlayerState.DigFail && DigFailComplete != null) {
+		if(_state == PlayerAnimationState.STATE_DIG_FAILED && DigFailComplete != null) {
 			DigFailComplete();
 		}
 
@@ -60,7 +60,7 @@ public class GagakuAnimation : PlayerAnimation {
 	
 	protected override void SetHurtAnimation(int prevState) {
 		// Being hit while digging has its own animation. Every other state uses the base one.
-		if (prevState == PlayerState.Digging) {
+		if (prevState == PlayerAnimationState.STATE_DIG_SUCCESS) {
 			_animation.Reset();
 			_animation.state.SetAnimation(0, "Digrun_hit", false);
 		} else {

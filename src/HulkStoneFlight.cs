@@ -1,5 +1,19 @@
 using UnityEngine;
 
+public enum HULK_STONE_THROW_STATE
+{
+    STATE_UP,
+    STATE_DOWN_INIT,
+    STATE_DOWN,
+    STATE_REST
+}
+
+public enum HULK_STONE_TYPE
+{
+    TYPE_THROW,
+    TYPE_SHOOT
+}
+
 /// <summary>
 /// Boss stone that either flies horizontally toward the player (shoot) or rises, then falls onto a
 /// target point (throw).

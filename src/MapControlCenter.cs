@@ -86,7 +86,7 @@ public class MapControlCenter : MonoBehaviour {
 	}
 
 	public void MapUIOpenSetting() { OpenSettingUI(); }
-	public void MapUIOpenAchievement() { }
+	public void MapUIOpenAchievement() { OpenGameStatisticUI(); }
 
 	/// <summary>
 	/// Advances the stage before the dot path plays; e.g. from 1 the container name is
@@ -183,7 +183,7 @@ public class MapControlCenter : MonoBehaviour {
 		}
 	}
 
-	public void ResetGame()	{ }
+	public void ResetGame()	{ PlayerData.GetInstance().Reset(); }
 	public void VisitFB() { Application.OpenURL("https://www.facebook.com/" + _worldConstants.FacebookUID);}
 	public void VisitWP() { Application.OpenURL(_worldConstants.WordpressPageURL);}
 

@@ -4,6 +4,15 @@ using System;
 using UnityEngine.UI;
 using SmartLocalization;
 
+public enum PATTERN_BAR_STATE {
+    STATE_NONE,
+    STATE_DROP,
+    STATE_INIT,
+    STATE_COUNTDOWN,
+    STATE_COUNTDOWN_COMPLETED,
+    STATE_UP
+}
+
 public class PatternBarScript : MonoBehaviour {
     public void_cbfunc_void ShowBarCompletedCB;
     public void_cbfunc_void CountdownCompletedCB;

@@ -2,6 +2,17 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 
+public delegate void void_cbfunc_GameObject(GameObject obj);
+
+public enum PATTERN_BTN_STATE
+{
+	STATE_NONE,
+	STATE_WAIT_TO_SHAKE,
+	STATE_SHAKING,
+	STATE_CORRECT,
+	STATE_INCORRECT
+}
+
 public class PatternBtnScript : MonoBehaviour
 {
 	public void_cbfunc_GameObject ClickBtnCB;

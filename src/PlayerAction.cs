@@ -2,6 +2,29 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public enum MONKEY_STATE
+{
+    NONE,
+    RED_NORMAL,
+    RED_ATTACK,
+    BLUE_NORMAL,
+    BLUE_FLY,
+    BLUE_GLIDE,
+    YELLOW_NORMAL,
+    YELLOW_DIG,
+    PURPLE_NORMAL,
+    PURPLE_CRUSH,
+    DEAD
+}
+
+public enum STUCK_TYPE
+{
+    TYPE_NONE,
+    TYPE_SMALL,
+    TYPE_MEDIUM,
+    TYPE_LARGE
+}
+
 // Random notes: 
 // LateUpdate is the last update call in a frame
 
@@ -575,30 +598,30 @@ public class PlayerAction : GameObjBase
     public void TakeDamage(int damageType)
     {
         // No damage during invulnerability or while the GroundCrack animation plays.
-        if (!_isHurt && _activeAnimeController.State != PKBase.GroundCrack)
+        if (!_isHurt && _activeAnimeController.State != PlayerAnimationState.STATE_CRUSH)
         {
             _isHurt = true;
             _hurtTime = 0;
 
             _staticController.deductHP(1);
 
-            int animState = PKBase.Hurt;
+            int animState = PlayerAnimationState.STATE_HURT;
 
             switch (damageType)
             {
                 case 2:
                 {
-                    animState = PKBase.ShootingHit;
+                    animState = PlayerAnimationState.STATE_SLIP;
                     break;
                 }
                 case 1:
                 {
-                    animState = PKBase.SpikeHit;
+                    animState = PlayerAnimationState.STATE_SPIKE;
                     break;
                 }
                 default:
                 {
-                    animState = PKBase.Hurt; 
+                    animState = PlayerAnimationState.STATE_HURT; 
                     break;
                 }
             }
@@ -638,17 +661,17 @@ public class PlayerAction : GameObjBase
         {
             case STUCK_TYPE.TYPE_SMALL:
             {
-                _activeAnimeController.SetState(PKBase.Stuck1);
+                _activeAnimeController.SetState(PlayerAnimationState.STATE_STUCK_SMALL);
                 break;
             }
             case STUCK_TYPE.TYPE_MEDIUM:
             {
-                _activeAnimeController.SetState(PKBase.Stuck2);
+                _activeAnimeController.SetState(PlayerAnimationState.STATE_STUCK_MEDIUM);
                 break;
             }
             case STUCK_TYPE.TYPE_LARGE:
             {
-                _activeAnimeController.SetState(PKBase.Stuck3);
+                _activeAnimeController.SetState(PlayerAnimationState.STATE_STUCK_LARGE);
                 break;
             }
             default:
@@ -764,7 +787,7 @@ public class PlayerAction : GameObjBase
             _activeAnimeController = target.GetComponent<PlayerAnimation>();
             // The new animator plays sounds through this component's AudioSource.
             _activeAnimeController.PlayAudioCB = this.PlaySfx;
-            _activeAnimeController.SetState(PKBase.DefaultIdle);
+            _activeAnimeController.SetState(PlayerAnimationState.STATE_RUNNING);
         }
     }
 
@@ -900,12 +923,12 @@ public class PlayerAction : GameObjBase
         {
             // A dig held during the fall goes underground on landing.
             setState(MONKEY_STATE.YELLOW_DIG);
-            _activeAnimeController.SetState(PKBase.BackInDig);
+            _activeAnimeController.SetState(PlayerAnimationState.STATE_DIG_SUCCESS);
         }
 
         // Keeps the submerge animation that was just started instead of resetting to idle.
-        if (_activeAnimeController.State != PKBase.BackInDig)
-            _activeAnimeController.SetState(PKBase.DefaultIdle);
+        if (_activeAnimeController.State != PlayerAnimationState.STATE_DIG_SUCCESS)
+            _activeAnimeController.SetState(PlayerAnimationState.STATE_RUNNING);
 
         PlaySfx(LandSfx);
     }
@@ -919,12 +942,12 @@ public class PlayerAction : GameObjBase
             setState(MONKEY_STATE.YELLOW_NORMAL);
         }
 
-        _activeAnimeController.SetState(PKBase.AirUp);
+        _activeAnimeController.SetState(PlayerAnimationState.STATE_UPING);
     }
 
     public void inAirDoubleUp()
     {
-        _activeAnimeController.SetState(PKBase.AirUpDouble);
+        _activeAnimeController.SetState(PlayerAnimationState.STATE_SECOND_UPING);
     }
 
     public void inAirDown()
@@ -935,8 +958,8 @@ public class PlayerAction : GameObjBase
         }
 
         // Keeps the break-ground animation running while falling through broken grass.
-        if(_activeAnimeController.State != PKBase.BreakGround)
-            _activeAnimeController.SetState(PKBase.AirDown);
+        if(_activeAnimeController.State != PlayerAnimationState.STATE_DIG_DROP)
+            _activeAnimeController.SetState(PlayerAnimationState.STATE_DOWNING);
     }
     //*********************
 
@@ -996,13 +1019,13 @@ public class PlayerAction : GameObjBase
             {
                 Debug.Log("Submerge");
                 setState(MONKEY_STATE.YELLOW_DIG);
-                _activeAnimeController.SetState(PKBase.BackInDig);
+                _activeAnimeController.SetState(PlayerAnimationState.STATE_DIG_SUCCESS);
             }
             else if (digGrass)
             {
                 Debug.Log("Breakground");
                 setState(MONKEY_STATE.YELLOW_NORMAL);
-                _activeAnimeController.SetState(PKBase.BreakGround);
+                _activeAnimeController.SetState(PlayerAnimationState.STATE_DIG_DROP);
                 _pmScript.Breakground();
                 // Cleared after setState, which may already have cleared it when the state
                 // changed.
@@ -1014,7 +1037,7 @@ public class PlayerAction : GameObjBase
             // On wood or rock the dig fails; the dig-fail animation calls back DigFailComplete
             // when it ends.
             _isDigPressed = false;
-            _activeAnimeController.SetState(PKBase.DigFail);
+            _activeAnimeController.SetState(PlayerAnimationState.STATE_DIG_FAILED);
             ((GagakuAnimation)_activeAnimeController).DigFailComplete = DigFailComplete;
         }
     }
@@ -1022,7 +1045,7 @@ public class PlayerAction : GameObjBase
     public void DigFailComplete()
     {
         setState(MONKEY_STATE.YELLOW_NORMAL);
-        _activeAnimeController.SetState(PKBase.DefaultIdle);
+        _activeAnimeController.SetState(PlayerAnimationState.STATE_RUNNING);
     }
 
     public void DigReleased()
@@ -1033,7 +1056,7 @@ public class PlayerAction : GameObjBase
         {
             _isDigPressed = false;
             setState(MONKEY_STATE.YELLOW_NORMAL);
-            _activeAnimeController.SetState(PKBase.DefaultIdle);
+            _activeAnimeController.SetState(PlayerAnimationState.STATE_RUNNING);
         }
     }
 
@@ -1058,7 +1081,7 @@ public class PlayerAction : GameObjBase
             }
         }
 
-        _activeAnimeController.SetState((rock) ? PKBase.HitWall : PKBase.GroundCrack);
+        _activeAnimeController.SetState((rock) ? PlayerAnimationState.STATE_CRUSH_FAILED : PlayerAnimationState.STATE_CRUSH);
     }
 
     public void Shoot()
@@ -1071,7 +1094,7 @@ public class PlayerAction : GameObjBase
             bullet.GetComponent<BulletFlight>().PlaySfxCB = this.PlaySfx;
             // Sets the cooldown that CEMUpdate counts down.
             _shootTC = NormalShootCD;
-            _activeAnimeController.SetState(PKBase.Action);
+            _activeAnimeController.SetState(PlayerAnimationState.STATE_SHOOTING);
         }   
     }
 
@@ -1159,7 +1182,7 @@ public class PlayerAction : GameObjBase
                 {
                     setState(MONKEY_STATE.BLUE_FLY);
                     _isFlyPressed = true;
-                    _activeAnimeController.SetState(PKBase.SpecialTrigger);
+                    _activeAnimeController.SetState(PlayerAnimationState.STATE_FLYING);
                 }
 
                 break;
@@ -1170,7 +1193,7 @@ public class PlayerAction : GameObjBase
                 if (_currFlyStrength > 0)
                 {
                     _isFlyPressed = true;
-                    _activeAnimeController.SetState(PKBase.SpecialTrigger);
+                    _activeAnimeController.SetState(PlayerAnimationState.STATE_FLYING);
                 }
                 else
                 {
@@ -1186,7 +1209,7 @@ public class PlayerAction : GameObjBase
         setState(MONKEY_STATE.BLUE_GLIDE);
         _isFlyPressed = false;
         _pmScript.Glide();
-        _activeAnimeController.SetState(PKBase.AirTrigger);
+        _activeAnimeController.SetState(PlayerAnimationState.STATE_GLIDING);
     }
 
     public void UseSpecialRelease() 

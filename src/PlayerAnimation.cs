@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 public delegate void void_cbfunc_audioClip(AudioClip clip);
 
+public delegate void void_cbfunc_int(int state);
+
 /// <summary>
 /// Drives the Spine character animation from integer states; each state maps to a handler that
 /// receives the state being left.

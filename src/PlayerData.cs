@@ -21,9 +21,14 @@ public class PlayerData {
             System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");  
         }   
 
+        _playerDataListener = new List<IPlayerDataListener>();
+
+        SetStartingValues();
+    }
+
+    private void SetStartingValues() {
         _obtainedASPList = new List<string>();
         _inventoryMap = new Dictionary<int, int>();
-        _playerDataListener = new List<IPlayerDataListener>();
 
         _isFirstStarted = true;
 
@@ -31,6 +36,14 @@ public class PlayerData {
         _diamond = 0;
         _consumedASP = 0;
         _endlessRecord = 0;
+    }
+
+    /// <summary>
+    /// Puts the progress back to its starting values and saves.
+    /// </summary>
+    public void Reset() {
+        SetStartingValues();
+        Save();
     }
 
     private static PlayerData _sInstance = null;

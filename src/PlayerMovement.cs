@@ -1,5 +1,17 @@
 using UnityEngine;
 
+public enum MOVEMENT_STATE
+{
+    STATE_NONE,
+    STATE_JUMPING,
+    STATE_FLY,
+    STATE_FLYING,
+    STATE_GLIDE,
+    STATE_GLIDING,
+    STATE_RUN,
+    STATE_RUNNING
+}
+
 /// <summary>
 /// Moves the player through its Rigidbody2D by adding velocity every frame, tracks air and ground,
 /// clamps speed and feeds events to PlayerAction.

@@ -3,6 +3,8 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 
+public delegate void void_cbfunc_object_effectInfo(UnityEngine.Object obj, EffectInfo info);
+
 public class EffectInfo {
     private bool _isReversing;
     private bool _willScaleBack;
@@ -121,7 +123,7 @@ public class SystemEffectDelegateBase {
 public class SystemFadeDelegate : SystemEffectDelegateBase {
     public SystemFadeDelegate() : base() {}
 
-    public void StartLerpToTargetOpacity(MaskableGraphic srcRenderer, float src, float target, float smoothing, float duration, bool isReturn) {
+    public void StartLerpToTargetOpacity(MaskableGraphic srcRenderer, float src, float target, float smoothing, float duration, bool isReturn = false) {
         StartLerpToTargetOpacity(srcRenderer, src, target, smoothing, duration, isReturn, false);
     }
 

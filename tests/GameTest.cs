@@ -1,0 +1,61 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from a reset engine stand-in and fresh game singletons, with its own save
+/// folder, and fails if game code threw.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "monkey-tests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+        Restart();
+    }
+
+    /// <summary>
+    /// As a new run of the program: nothing of the last run is left but the save folder.
+    /// </summary>
+    protected void Restart()
+    {
+        Engine.Reset();
+        Engine.Echo = false;
+        foreach (Type t in new[] { typeof(PlayerData), typeof(PlayData), typeof(ItemData), typeof(SmartLocalization.LocalizationManager) })
+        {
+            t.GetField("_sInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+    }
+
+    protected void Boot() { Program.Start(SaveDir); }
+
+    protected static void Run(params string[] commands)
+    {
+        foreach (string c in commands) Program.Execute(c);
+    }
+
+    protected static GameObject Find(string path) { return Engine.Find(path); }
+
+    protected static T Get<T>(string path)
+    {
+        GameObject go = Engine.Find(path);
+        Assert.True(go != null, "no object " + path);
+        return go.GetComponent<T>();
+    }
+
+    protected static bool Printed(string line) { return Engine.Output.Contains(line); }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(SaveDir)) Directory.Delete(SaveDir, true);
+        Assert.Empty(Engine.Errors);
+    }
+}
