@@ -37,6 +37,16 @@ public abstract class GameTest : IDisposable
 
     protected void Boot() { Program.Start(SaveDir); }
 
+    /// <summary>
+    /// From the start to the map, as a player who has played before.
+    /// </summary>
+    protected void ToMap()
+    {
+        Boot();
+        PlayerData.GetInstance().IsFirstStarted = false;
+        Run("tap Intro SkipBtnClicked", "wait 0.7", "tap MainMenu PlayBtnPressed", "wait 1.5");
+    }
+
     protected static void Run(params string[] commands)
     {
         foreach (string c in commands) Program.Execute(c);
