@@ -15,7 +15,14 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Intro", Intro);
         Engine.RegisterScene("MainMenu", MainMenu);
+        Engine.RegisterScene("Stage1", Stage1);
+        Engine.RegisterScene("Stage2", Stage2);
+        Engine.RegisterScene("Stage3", Stage3);
+        Engine.RegisterScene("Endless", Endless);
+        RegisterSections();
     }
+
+    static partial void RegisterSections();
 
     // ------------------------------------------------------------------ kit
 

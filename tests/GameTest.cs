@@ -47,6 +47,16 @@ public abstract class GameTest : IDisposable
         Run("tap Intro SkipBtnClicked", "wait 0.7", "tap MainMenu PlayBtnPressed", "wait 1.5");
     }
 
+    /// <summary>
+    /// From the map into a stage, as Start on its pre-game popup does, until its countdown runs.
+    /// </summary>
+    protected void ToStage(int stageId)
+    {
+        ToMap();
+        Get<TransitionManager>("ControlCenter").JumpToState(Handlers.GameStates.Game, stageId);
+        Run("wait 1.5");
+    }
+
     protected static void Run(params string[] commands)
     {
         foreach (string c in commands) Program.Execute(c);

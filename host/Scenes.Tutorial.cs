@@ -1,0 +1,9 @@
+using StandIn;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static void Stage1()
+    {
+    }
+}
