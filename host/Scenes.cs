@@ -15,6 +15,7 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Intro", Intro);
         Engine.RegisterScene("MainMenu", MainMenu);
+        Engine.RegisterScene("Map", Map);
     }
 
     // ------------------------------------------------------------------ kit

@@ -125,6 +125,7 @@ public class MapControlCenter : MonoBehaviour {
 		GameObject nextBtn = btnTrans != null ? btnTrans.gameObject : null;
 		if(nextBtn) {
 			nextBtn.SetActive(true);
+			nextBtn.GetComponent<MapBtnScript>().OPGDelegate = new void_cbfunc_int(OpenPregameUI);
 		}
 	}
 

@@ -42,6 +42,16 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// At the given time the clip turns the object at that path under its own on or off (an
+        /// active curve).
+        /// </summary>
+        public AnimClip Activates(float time, string path, bool active)
+        {
+            Keys.Add(new AnimKey { Time = time, Path = path, Value = active });
+            return this;
+        }
+
+        /// <summary>
         /// The state's transition once a clip that does not loop has run.
         /// </summary>
         public AnimClip Then(string next)
@@ -60,6 +70,7 @@ namespace UnityEngine
     internal class AnimKey
     {
         public float Time;
+        public string Path;
         public string Component;
         public string Field;
         public object Value;
@@ -157,6 +168,12 @@ namespace UnityEngine
 
         void SetKey(AnimKey key)
         {
+            if (key.Path != null)
+            {
+                Transform t = transform.Find(key.Path);
+                if (t != null) t.gameObject.SetActive((bool)key.Value);
+                return;
+            }
             foreach (Component c in gameObject._components)
             {
                 if (c.GetType().Name != key.Component) continue;
