@@ -15,6 +15,7 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Intro", Intro);
         Engine.RegisterScene("MainMenu", MainMenu);
+        Engine.RegisterScene("Map", Map);
         Engine.RegisterScene("Stage1", Stage1);
         Engine.RegisterScene("Stage2", Stage2);
         Engine.RegisterScene("Stage3", Stage3);

@@ -48,13 +48,15 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// From the map into a stage, as Start on its pre-game popup does, until its countdown runs.
+    /// From the map into a stage: the dots reveal its area button, which opens the pre-game
+    /// popup, whose Start goes to the stage; waits until the countdown runs.
     /// </summary>
     protected void ToStage(int stageId)
     {
         ToMap();
-        Get<TransitionManager>("ControlCenter").JumpToState(Handlers.GameStates.Game, stageId);
-        Run("wait 1.5");
+        for (int i = 1; i < stageId; i++) Run("tap MapControlCenter NextStagePressed", "wait 4.1");
+        Run("tap MapCanvas/Map/AreaBtns/AreaBtn" + stageId + " OnBtnPressed", "wait 0.6",
+            "tap PopupLayer/PreGameUI(Clone) StartBtnPressed", "wait 1.6");
     }
 
     protected static void Run(params string[] commands)
