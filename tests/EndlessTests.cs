@@ -12,12 +12,12 @@ public class EndlessTests : GameTest
     const string Pause = HUD + "/EndlessPauseMenu(Clone)";
 
     /// <summary>
-    /// From the map into endless mode, as the map's endless start does.
+    /// From the map into endless mode: the mode switch, then its start button.
     /// </summary>
     void ToEndless(bool untilCountdown = true)
     {
         ToMap();
-        Get<TransitionManager>("ControlCenter").JumpToState(Handlers.GameStates.EndlessMode);
+        Run("tap MapControlCenter EndlessModeBtnPressed", "wait 0.6", "tap MapControlCenter StartEndlessMode", "wait 0.1");
         if (untilCountdown) Run("wait 1.5");
     }
 
