@@ -403,7 +403,7 @@ public class PlayerMovement : GameObjBase {
     }
     void OnTriggerEnter2D(Collider2D coll)
     {
-        if (coll.tag == "BreakableGrass" || coll.tag == "BreakableWood"
+        if (coll.tag == "BreakableGrass" || coll.tag == "BreakableWood" || coll.tag == "RockTerrain"
 			|| coll.tag == "WoodBarrier" || coll.tag == "RockBarrier"
             || coll.tag == "Spike" || coll.tag == "Enemy" || coll.tag == "EndPoint" || coll.tag == "Banana" || coll.tag == "DragDeath" || coll.tag == "EndPoint" || coll.tag == "Heart" || coll.tag == "ASP" || coll.tag == "BossTrigger" || coll.tag == "HulkShooting" )
         {
@@ -428,7 +428,7 @@ public class PlayerMovement : GameObjBase {
 
     void OnTriggerExit2D(Collider2D coll)
     {
-        if (coll.tag == "BreakableGrass" || coll.tag == "BreakableWood"
+        if (coll.tag == "BreakableGrass" || coll.tag == "BreakableWood" || coll.tag == "RockTerrain"
             || coll.tag == "WoodBarrier" || coll.tag == "RockBarrier"
             || coll.tag == "Spike" || coll.tag == "Enemy" || coll.tag == "EndPoint" || coll.tag == "Banana" || coll.tag == "EndPoint" || coll.tag == "Heart" || coll.tag == "ASP" || coll.tag == "BossTrigger" || coll.tag == "HulkShooting") 
         {
