@@ -93,8 +93,13 @@ namespace UnityEngine
             if (_defaultState != null) Play(_defaultState);
         }
 
+        /// <summary>
+        /// The state already playing goes on (looping, or not yet at its end) rather than restart.
+        /// </summary>
         public void Play(string stateName)
         {
+            AnimClip playing = stateName == _state ? Find(_state) : null;
+            if (playing != null && (playing.Loop || _time < playing.Length)) return;
             _state = stateName;
             _time = 0;
             Apply(-1, 0);
