@@ -19,7 +19,7 @@ public class CloseUpScreenScript : MonoBehaviour
 	public GameObject PlayerLose;
 	
 	/// <summary>
-	/// Picks which pair of resolution objects CloseUpOut animates out. It is only ever set to true.
+	/// Picks which pair of resolution objects CloseUpOut animates out.
 	/// </summary>
 	bool _isPlayerWon;
 
@@ -68,6 +68,8 @@ public class CloseUpScreenScript : MonoBehaviour
 		EnemyWin.GetComponent<Animator>().Play("Boss_CloseUp_in");
 		PlayerLose.GetComponent<Animator>().Play("Monkeys_CloseUp_in");
 		
+		_isPlayerWon = false;
+
 		_state = CLOSE_UP_SCREEN_STATE.STATE_RESOLUTION;
 	}
 

@@ -249,6 +249,7 @@ public class BossTests : GameTest
         Assert.False(On(Final));
         Assert.True(On(CloseUp + "/EnemyWin"));
         Run("wait 3.2");
+        Assert.Equal("Monkeys_CloseUp_out", Get<Animator>(CloseUp + "/PlayerLose")._state);
         Assert.Equal(2, PlayerHP);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(1, _boss.HP);
