@@ -650,15 +650,6 @@ namespace StandIn
             ProcessLoads();
         }
 
-        /// <summary>
-        /// Runs frames of 1/60 s for the given time.
-        /// </summary>
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Round(seconds * 60f);
-            for (int i = 0; i < frames; i++) Step(1f / 60f);
-        }
-
         static void RunStarts()
         {
             bool any = true;

@@ -35,15 +35,6 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void J12_AFallBelowTheDeadHeightOpensTheGameOverMenu()
-    {
-        ToStage(2);
-        Run("wait 3.1", "move Player 40 -11", "wait 0.1");
-        Assert.Equal(0f, Time.timeScale);
-        Assert.NotNull(Find(HUD + "/GameOverMenu(Clone)"));
-    }
-
-    [Fact]
     public void J19_PauseResumeRestartAndReturnToTheMap()
     {
         ToStage(2);

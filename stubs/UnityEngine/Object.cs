@@ -57,8 +57,6 @@ namespace UnityEngine
         internal bool _kept;
         string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, new Type[0]) { }
 
         public GameObject(string name, params Type[] components)
