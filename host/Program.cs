@@ -227,7 +227,7 @@ public static class Program
         if (v is Delegate) return "set";
         if (v is string) return "\"" + v + "\"";
         if (v is float) return ((float)v).ToString("0.###", Inv);
-        if (v is IList && !(v is string))
+        if (v is IList)
         {
             StringBuilder sb = new StringBuilder("[");
             foreach (object item in (IList)v) sb.Append(sb.Length > 1 ? ", " : "").Append(Value(item));
