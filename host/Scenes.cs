@@ -204,14 +204,14 @@ public static class Scenes
         }
 
         GameObject control = UI("MapControlCenter", null, 1280, 720);
-        Btn("SettingBtn", control, "SettingBtn_press");
-        Btn("AchievementBtn", control, "AchivementBtn_press");
-        Btn("InventoryBtn", control, "InventoryBtn_press");
-        Btn("ShopBtn", control, "ShopBtn_Press");
+        Button("SettingBtn", control, "SettingBtn_press");
+        Button("AchievementBtn", control, "AchivementBtn_press");
+        Button("InventoryBtn", control, "InventoryBtn_press");
+        Button("ShopBtn", control, "ShopBtn_Press");
         GameObject mode = UI("ModeCanvas", control);
         GameObject modeBtns = UI("BtnContainer", mode);
-        Btn("EndlessModeBtn", modeBtns, "EndlessModeBtn_press");
-        Btn("AdventureModeBtn", modeBtns, "AdventureModeBtn_press");
+        Button("EndlessModeBtn", modeBtns, "EndlessModeBtn_press");
+        Button("AdventureModeBtn", modeBtns, "AdventureModeBtn_press");
         Animator ma = Anim(mode);
         ma.Clip("EndlessModeIn", 0.5f).Activates(0.5f, "BtnContainer/EndlessModeBtn", false).Activates(0.5f, "BtnContainer/AdventureModeBtn", true);
         ma.Clip("AdventureModeIn", 0.5f).Activates(0.5f, "BtnContainer/AdventureModeBtn", false).Activates(0.5f, "BtnContainer/EndlessModeBtn", true);
@@ -235,13 +235,6 @@ public static class Scenes
         cb.DiamondText = Label("DiamondText", bar);
     }
 
-    static GameObject Btn(string name, GameObject parent, string pressClip)
-    {
-        GameObject btn = UI(name, parent);
-        Anim(btn).Clip(pressClip, 0.2f);
-        return btn;
-    }
-
     static Text Localized(string name, GameObject parent, string key)
     {
         Text t = Label(name, parent);
@@ -252,22 +245,13 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A popup: the modal, the UI with its title and its drop and exit clips, the close button.
+    /// A map popup: a menu with its localized title.
     /// </summary>
     static GameObject PopupRoot<T>(string name, string titleKey) where T : Popup
     {
-        GameObject root = UI(name, null, 1280, 720);
-        T p = root.AddComponent<T>();
-        p.Modal = UI("Modal", root, 1280, 720);
-        p.UI = UI("UI", root, 800, 600);
-        Animator a = Anim(p.UI, name + "Drop");
-        a.Clip(name + "Drop", 0.5f);
-        a.Clip(name + "Exit", 0.3f);
-        p.ExitAnime = name + "Exit";
-        p.ExitDuration = 0.3f;
-        p.CloseBtn = UI("CloseBtn", p.UI);
+        T p = Menu<T>(name);
         Localized("TitleText", p.UI, titleKey);
-        return root;
+        return p.gameObject;
     }
 
     static GameObject PreGameUI()
@@ -357,10 +341,11 @@ public static class Scenes
         return sprites;
     }
 
-    static GameObject Button(string name, GameObject parent)
+    static GameObject Button(string name, GameObject parent, string pressClip = null)
     {
         GameObject go = UI(name, parent);
-        Anim(go);
+        Animator a = Anim(go);
+        if (pressClip != null) a.Clip(pressClip, 0.2f);
         return go;
     }
 
@@ -392,8 +377,7 @@ public static class Scenes
         trace.dragDeathSpeed = -0.1f;
         trace.SpawnSpeedLineDelay = 2;
         trace.MotionBlur = rig.Camera.AddComponent<MotionBlur>();
-        GameObject edge = Off(At(Obj("Edge", rig.Camera, "DragDeath"), -9, 0));
-        Box(edge, 1, 20, true);
+        Off(Piece(rig.Camera, "Edge", "DragDeath", -9, 0, 1, 20));
 
         StaticCanvas(rig.Camera);
         rig.HUD = HUD(rig.Camera);
@@ -598,18 +582,20 @@ public static class Scenes
     // ------------------------------------------------------------------ HUD menus
 
     /// <summary>
-    /// A popup prefab: the script, its Modal, its UI with an Animator, and its close button.
+    /// A popup prefab: the script, its Modal, its UI with its drop and exit clips, and its close
+    /// button.
     /// </summary>
     static T Menu<T>(string name) where T : Popup
     {
         GameObject root = UI(name, null, 1280, 720);
-        GameObject ui = UI("UI", root, 800, 600);
-        Anim(ui).Clip("PopupExit", 0.3f);
         T popup = root.AddComponent<T>();
         popup.Modal = UI("Modal", root, 1280, 720);
-        popup.UI = ui;
-        popup.CloseBtn = Button("CloseBtn", ui);
-        popup.ExitAnime = "PopupExit";
+        popup.UI = UI("UI", root, 800, 600);
+        Animator a = Anim(popup.UI, name + "Drop");
+        a.Clip(name + "Drop", 0.5f);
+        a.Clip(name + "Exit", 0.3f);
+        popup.CloseBtn = Button("CloseBtn", popup.UI);
+        popup.ExitAnime = name + "Exit";
         popup.ExitDuration = 0.3f;
         return popup;
     }
@@ -683,6 +669,16 @@ public static class Scenes
     // ------------------------------------------------------------------ stage parts
 
     /// <summary>
+    /// A trigger box the player runs into.
+    /// </summary>
+    static GameObject Piece(GameObject parent, string name, string tag, float x, float y, float width, float height)
+    {
+        GameObject piece = At(Obj(name, parent, tag), x, y);
+        Box(piece, width, height, true);
+        return piece;
+    }
+
+    /// <summary>
     /// A stretch of ground the player lands on, Width long from x.
     /// </summary>
     public static GameObject Ground(GameObject stage, string name, float x, float width)
@@ -694,8 +690,7 @@ public static class Scenes
 
     public static GameObject EndPoint(GameObject stage, float x)
     {
-        GameObject end = At(Obj("EndPoint", stage, "EndPoint"), x, 1);
-        Box(end, 1, 10, true);
+        GameObject end = Piece(stage, "EndPoint", "EndPoint", x, 1, 1, 10);
         Obj("Anime", end).AddComponent<SkeletonAnimation>();
         end.AddComponent<EndPointScript>();
         return end;
@@ -703,9 +698,7 @@ public static class Scenes
 
     public static GameObject Spike(GameObject stage, string name, float x)
     {
-        GameObject spike = At(Obj(name, stage, "Spike"), x, 0.5f);
-        Box(spike, 1, 1, true);
-        return spike;
+        return Piece(stage, name, "Spike", x, 0.5f, 1, 1);
     }
 
     /// <summary>
@@ -756,16 +749,6 @@ public static class Scenes
     // rock barrier (walls for the forward rays) and a mushroom.
 
     public const string Stage2ASPID = "Stage2_ASP1";
-
-    /// <summary>
-    /// A trigger box the player runs into.
-    /// </summary>
-    static GameObject Piece(GameObject parent, string name, string tag, float x, float y, float width, float height)
-    {
-        GameObject piece = At(Obj(name, parent, tag), x, y);
-        Box(piece, width, height, true);
-        return piece;
-    }
 
     /// <summary>
     /// Something that collapses: its skeleton child and the script turning its colliders off.
@@ -925,8 +908,7 @@ public static class Scenes
             if (TutorialFingers[i] != "") Anim(UI("Finger", step)).Clip(TutorialFingers[i], 1, true);
             rig.HUD.TutorialOrder[i] = step;
 
-            GameObject trigger = At(Obj("TutorialTrigger" + i, rig.Stage), 10 + 10 * i, 1);
-            Box(trigger, 1, 20, true);
+            GameObject trigger = Piece(rig.Stage, "TutorialTrigger" + i, null, 10 + 10 * i, 1, 1, 20);
             TutorialController tc = i == 2 ? trigger.AddComponent<ASPTutController>() : trigger.AddComponent<TutorialController>();
             tc.TutorialID = i;
             tc.FingerAnimation = TutorialFingers[i];
@@ -945,8 +927,7 @@ public static class Scenes
     {
         Rig rig = StageRig();
         EndPoint(rig.Stage, 1000);
-        GameObject trigger = At(Obj("BossTrigger", rig.Stage, "BossTrigger"), 20, 1);
-        Box(trigger, 1, 20, true);
+        Piece(rig.Stage, "BossTrigger", "BossTrigger", 20, 1, 1, 20);
 
         BossControlCenter bcc = Obj("BossControlCenter", rig.Stage, "BossControlCenter").AddComponent<BossControlCenter>();
         bcc.CurrGroundObj = GroundSection(rig.Stage, "Ground", 50);
