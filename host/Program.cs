@@ -100,9 +100,9 @@ public static class Program
 
     static Collider2D ColliderOf(string path)
     {
-        Collider2D c = Find(path).GetComponent<Collider2D>();
-        if (c == null) throw new NotFound("no collider on " + path);
-        return c;
+        Collider2D[] all = Find(path).GetComponents<Collider2D>();
+        if (all.Length == 0) throw new NotFound("no collider on " + path);
+        return Array.Find(all, c => c.enabled) ?? all[0];
     }
 
     public static void Wait(float seconds)

@@ -398,9 +398,6 @@ public static class Scenes
         GameObject switchParticle = Obj("SwitchParticle", player);
         switchParticle.AddComponent<ParticleSystem>();
         switchParticle.AddComponent<ParticleSystemRenderer>();
-        GameObject switchChild = Obj("Sparkle", switchParticle);
-        switchChild.AddComponent<ParticleSystem>();
-        switchChild.AddComponent<ParticleSystemRenderer>();
 
         Form<ChachanuAnimation>(player, "Red", 0.8f, 0.8f);
         Form<LalabuAnimation>(player, "Blue", 0.8f, 0.8f);

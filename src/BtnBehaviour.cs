@@ -82,6 +82,7 @@ public class BtnBehaviour : CEMBase
 	private GameObject _activePauseMenu = null;
 
 	private TransitionManager _transitionMgr;
+	private WorldConstants _worldConstants;
 
 	private bool _isDisabled = false;
 
@@ -359,6 +360,7 @@ public class BtnBehaviour : CEMBase
 		_paScript = _playerObj.GetComponent<PlayerAction>();
 
 		_transitionMgr = GameObject.FindGameObjectWithTag("ControlCenter").GetComponent<TransitionManager>();
+		_worldConstants = GameObject.FindGameObjectWithTag("Constants").GetComponent<WorldConstants>();
 
 		// Transition state 4 selects the stage mode (1); every other state selects endless (2).
 		int gamemode = (_transitionMgr.State == 4) ? 1 : 2;
@@ -814,10 +816,12 @@ public class BtnBehaviour : CEMBase
 
 	void ShareToFB ()
 	{
+		Application.OpenURL("https://www.facebook.com/sharer/sharer.php?u=" + System.Uri.EscapeDataString(_worldConstants.WordpressPageURL));
 	}
 
 	void ShareToTwitter ()
 	{
+		Application.OpenURL("https://twitter.com/intent/tweet?url=" + System.Uri.EscapeDataString(_worldConstants.WordpressPageURL));
 	}
 
 	void ShareToWeChat ()

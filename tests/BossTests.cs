@@ -8,7 +8,6 @@ using Xunit;
 
 public class BossTests : GameTest
 {
-    const string HUD = "Camera/HUD";
     const string Duel = HUD + "/ATBPattern(Clone)";
     const string Btns = Duel + "/PatternBtnsCon";
     const string Mask = Duel + "/PatternBar/TimeBarMask";
@@ -22,10 +21,6 @@ public class BossTests : GameTest
     static List<GameObject> All(string name) { return Engine.SceneObjects().FindAll(go => go.name == name); }
 
     static bool On(string path) { return Find(path).activeInHierarchy; }
-
-    static string Anime(string path) { return Get<SkeletonAnimation>(path).state.GetCurrent(0)._name; }
-
-    static int PlayerHP { get { return Get<StaticController>("Camera/StaticCanvas").HP; } }
 
     /// <summary>
     /// Into the boss stage with the boss at that many hearts; the player meets the trigger at 20.
@@ -97,7 +92,7 @@ public class BossTests : GameTest
         Assert.Equal("GameHUDSlideBtnIn", Get<Animator>(HUD)._state);
         Assert.Equal(0f, Get<Image>("Camera/StaticCanvas/BossHeartContainer/Heart3").color.a);
         Assert.Equal(PlayerX - 15, Find("Stage/Boss").transform.position.x);
-        Assert.Equal(3, PlayerHP);
+        Assert.Equal(3, HP);
     }
 
     [Fact]
@@ -130,10 +125,10 @@ public class BossTests : GameTest
         Run("wait 2.4", "move Stage/Boss 31 1.5", "wait 0.1");
         Rigidbody2D body = Get<Rigidbody2D>("Stage/Boss");
         Assert.Equal(0f, body.velocity.x);
-        Assert.Equal("Wait", Anime("Stage/Boss/Anime"));
+        Assert.Equal("Wait", Track("Stage/Boss/Anime"));
         Run("move Stage/Boss 25 1.5", "wait 0.2");
         Assert.Equal(_boss.MaxChaseSpeed, body.velocity.x);
-        Assert.Equal("Run", Anime("Stage/Boss/Anime"));
+        Assert.Equal("Run", Track("Stage/Boss/Anime"));
         Run("move Stage/Boss 27.5 1.5", "wait 0.2");
         Assert.Equal(_boss.MaxRunSpeed, body.velocity.x);
 
@@ -179,11 +174,13 @@ public class BossTests : GameTest
         Assert.True(rock.transform.position.x < 43);
         Assert.True(On("Stage/HulkRock(Clone)/Alert"));
         Assert.Equal(30.5f, Find("Stage/HulkRock(Clone)/Alert").transform.position.x, 3);
+        Run("touch Player/Red/Collider Stage/HulkRock(Clone)", "wait 0.1");
+        Assert.Equal(2, HP);
         Run("wait 1.1");
         Assert.Equal(3, All("HulkRock(Clone)").Count);
 
         Run("wait 0.8", "move Player 30 1", "wait 0.1");
-        Assert.Equal("PrepareDown", Anime("Stage/Boss/Anime"));
+        Assert.Equal("PrepareDown", Track("Stage/Boss/Anime"));
         Assert.Equal(1f, Time.timeScale);
         Run("move Player 33 1", "wait 0.6");
         Assert.Equal("GameHUDSlideBtn", Get<Animator>(HUD)._state);
@@ -217,15 +214,15 @@ public class BossTests : GameTest
         Assert.Equal("0 s", Get<Text>(Duel + "/PatternBar/TimeBarText").text);
         Assert.False(On(Duel + "/Modal"));
         Assert.True(On(CloseUp + "/EnemyWin") && On(CloseUp + "/PlayerLose"));
-        Assert.Equal(3, PlayerHP);
+        Assert.Equal(3, HP);
         Run("wait 2.1");
-        Assert.Equal(2, PlayerHP);
+        Assert.Equal(2, HP);
         Run("wait 1.2");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("GameHUDSlideBtnIn", Get<Animator>(HUD)._state);
         Assert.Equal(3, _boss.HP);
         Assert.Equal(PlayerX - 15, Find("Stage/Boss").transform.position.x);
-        Assert.Equal("Run", Anime("Stage/Boss/Anime"));
+        Assert.Equal("Run", Track("Stage/Boss/Anime"));
     }
 
     [Fact]
@@ -250,7 +247,7 @@ public class BossTests : GameTest
         Assert.True(On(CloseUp + "/EnemyWin"));
         Run("wait 3.2");
         Assert.Equal("Monkeys_CloseUp_out", Get<Animator>(CloseUp + "/PlayerLose")._state);
-        Assert.Equal(2, PlayerHP);
+        Assert.Equal(2, HP);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(1, _boss.HP);
         Assert.Null(Find(HUD + "/WinMenu(Clone)"));

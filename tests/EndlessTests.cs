@@ -7,7 +7,6 @@ using Xunit;
 
 public class EndlessTests : GameTest
 {
-    const string HUD = "Camera/HUD";
     const string Result = HUD + "/EndlessResult(Clone)";
     const string Pause = HUD + "/EndlessPauseMenu(Clone)";
 
@@ -59,6 +58,8 @@ public class EndlessTests : GameTest
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("12.34 m", Text(Result + "/UI/RecordText"));
         Assert.Equal("GameHUDSlideBtn", Get<Animator>(HUD)._state);
+        Run("tap " + Result + " ShareToTwitterClicked");
+        Assert.True(Printed("url: https://twitter.com/intent/tweet?url=https%3A%2F%2Fmonkeyband.example.com"));
     }
 
     [Fact]

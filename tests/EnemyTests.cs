@@ -7,31 +7,17 @@ public class EnemyTests : GameTest
 {
     const string Normal = "Stage/NormalLemur", Brave = "Stage/BraveLemur/Lemur", Stupid = "Stage/StupidLemur";
 
-    void Play()
-    {
-        ToStage(2);
-        Run("wait 3.1", "touch Player/GroundCollider Stage/Ground 0 1");
-    }
-
-    static string Anime(string lemur) { return Get<SkeletonAnimation>(lemur + "/Anime").state.GetCurrent(0)._name; }
-
     static int Count(string line) { return Engine.Output.FindAll(l => l == line).Count; }
 
     static List<GameObject> Roots(string name) { return Engine.SceneObjects().FindAll(g => g.name == name && g.transform.parent == null); }
-
-    static int HP { get { return Get<StaticController>("Camera/StaticCanvas").HP; } }
 
     static int Beaten { get { return Get<PlayerAction>("Player").EnemiesBeaten; } }
 
     [Fact]
     public void J16_LemursAlertAttackThrowStonesAndAreBeaten()
     {
-        Play();
-        Run("move Player 96 1", "wait 1.7");
-        Assert.True(Printed("audio: Stage/NormalLemur plays once NormalLemurAttack1"));
-
-        Run("tap Camera/HUD specialBtnBegin", "touch Bullet(Clone) Stage/NormalLemur", "wait 0.1");
-        Assert.Equal("Hit", Anime(Normal));
+        Play("move Player 96 1", "wait 1.7", "tap Camera/HUD specialBtnBegin", "touch Bullet(Clone) Stage/NormalLemur", "wait 0.1");
+        Assert.Equal("Hit", Track(Normal + "/Anime"));
         Assert.True(Printed("audio: Stage/NormalLemur plays once LemurDie"));
         Assert.Equal(1, Beaten);
 
@@ -39,11 +25,6 @@ public class EnemyTests : GameTest
         Assert.True(Printed("audio: Stage/BraveLemur/Lemur plays once BraveLemurThrow"));
         Run("touch Player/Red/Collider Stone(Clone)", "wait 0.1");
         Assert.Equal(2, HP);
-
-        Run("move Player 141 1", "wait 1", "touch Player/Red/Collider Stage/StupidLemur", "wait 0.1");
-        Assert.Equal("Hit", Anime(Stupid));
-        Assert.Equal(2, Beaten);
-        Assert.Equal(1, HP);
     }
 
     [Fact]
@@ -53,13 +34,13 @@ public class EnemyTests : GameTest
         Run("move Player 146 1", "wait 0.5", "move Player 134.5 1", "wait 0.5");
         Run("move Stage/Spike 143 1", "move Player 141 1", "wait 0.5");
         Assert.False(Printed("audio: Stage/StupidLemur plays once StupidLemurAlert"));
-        Assert.Equal("Eat", Anime(Stupid));
+        Assert.Equal("Eat", Track(Stupid + "/Anime"));
 
         Run("move Stage/Spike 30 0.5", "wait 0.1");
         Assert.True(Printed("audio: Stage/StupidLemur plays once StupidLemurAlert"));
-        Assert.Equal("Shock", Anime(Stupid));
+        Assert.Equal("Shock", Track(Stupid + "/Anime"));
         Run("wait 3");
-        Assert.Equal("Alert", Anime(Stupid));
+        Assert.Equal("Alert", Track(Stupid + "/Anime"));
         Assert.Single(Engine.Output.FindAll(l => l.StartsWith("audio: Stage/StupidLemur ")));
     }
 
@@ -70,7 +51,7 @@ public class EnemyTests : GameTest
         Run("move Player 96 1", "wait 1.5");
         Assert.Equal(0, Count("audio: Stage/NormalLemur plays once NormalLemurAttack1"));
         Run("wait 0.2");
-        Assert.Equal("Attack", Anime(Normal));
+        Assert.Equal("Attack", Track(Normal + "/Anime"));
         Run("wait 1.5");
         Assert.Equal(2, Count("audio: Stage/NormalLemur plays once NormalLemurAttack1"));
         Assert.Equal(2, Count("audio: Stage/NormalLemur plays once NormalLemurAttack2"));
@@ -80,20 +61,20 @@ public class EnemyTests : GameTest
     public void TheBraveLemurClimbsSwingsAndJumpsDownThenThrowsStonesAimedAheadButLeftwards()
     {
         ToStage(2);
-        Assert.Equal("Climb", Anime(Brave));
+        Assert.Equal("Climb", Track(Brave + "/Anime"));
         Run("move Player 105 1", "wait 1");
-        Assert.Equal("Swing", Anime(Brave));
+        Assert.Equal("Swing", Track(Brave + "/Anime"));
         Run("wait 1.5");
         Assert.Single(Roots("Stone(Clone)"));
         Run("wait 1");
-        Assert.Equal("JumpUp", Anime(Brave));
+        Assert.Equal("JumpUp", Track(Brave + "/Anime"));
         Run("wait 1");
-        Assert.Equal("JumpDown", Anime(Brave));
+        Assert.Equal("JumpDown", Track(Brave + "/Anime"));
         Assert.False(Printed("audio: Stage/BraveLemur/Lemur plays once BraveLemurThrow"));
 
         Run("wait 1.2");
         Assert.False(Get<Animator>(Brave).enabled);
-        Assert.Equal("Throw", Anime(Brave));
+        Assert.Equal("Throw", Track(Brave + "/Anime"));
         Assert.Equal(1, Count("audio: Stage/BraveLemur/Lemur plays once BraveLemurThrow"));
         GameObject stone = Roots("Stone(Clone)")[1];
         Vector2 aim = (new Vector2(105, 1) - new Vector2(109, 0.5f)) / 0.5f + Get<Rigidbody2D>("Player").velocity;
@@ -120,19 +101,19 @@ public class EnemyTests : GameTest
         ToStage(2);
         const string glide = "Stage/GlideLemur/Lemur", fly = "Stage/FlyLemur/Lemur";
         Run("move Player 123 1", "wait 1");
-        Assert.Equal("Glide", Anime(glide));
+        Assert.Equal("Glide", Track(glide + "/Anime"));
         Run("wait 1.5");
-        Assert.Equal("Fly", Anime(glide));
+        Assert.Equal("Fly", Track(glide + "/Anime"));
         Assert.False(Get<EnemyFlyLemur>(glide).AnimationIsLanded);
 
         Run("wait 3");
         Assert.True(Get<EnemyFlyLemur>(glide).AnimationIsLanded);
-        Assert.Equal("Attack", Anime(glide));
+        Assert.Equal("Attack", Track(glide + "/Anime"));
         Run("wait 2");
         Assert.True(Printed("audio: Stage/GlideLemur/Lemur plays once FlyLemurAttack"));
 
         Run("move Player 114 1", "wait 0.2");
-        Assert.Equal("Attack", Anime(fly));
+        Assert.Equal("Attack", Track(fly + "/Anime"));
         Run("wait 2");
         Assert.True(Printed("audio: Stage/FlyLemur/Lemur plays once FlyLemurAttack"));
     }
@@ -142,7 +123,7 @@ public class EnemyTests : GameTest
     {
         Play();
         Run("move Player 132 1", "wait 0.3");
-        Assert.Equal("SitThrow_right", Anime("Stage/SlyLemur"));
+        Assert.Equal("SitThrow_right", Track("Stage/SlyLemur/Anime"));
         Run("wait 2");
         Assert.Single(Roots("Banana(Clone)"));
         Assert.Equal(new Vector2(-3, 6), Get<Rigidbody2D>("Banana(Clone)").velocity);

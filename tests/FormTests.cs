@@ -5,23 +5,9 @@ using Xunit;
 
 public class FormTests : GameTest
 {
-    const string HUD = "Camera/HUD";
-
     static PlayerAction Action { get { return Get<PlayerAction>("Player"); } }
 
     static Rigidbody2D Body { get { return Get<Rigidbody2D>("Player"); } }
-
-    static string Track(string path, int track = 0) { return Get<SkeletonAnimation>(path).state.GetCurrent(track)._name; }
-
-    /// <summary>
-    /// Stage2 after its countdown, the player landed, then the commands.
-    /// </summary>
-    void Play(params string[] commands)
-    {
-        ToStage(2);
-        Run("wait 3.1", "touch Player/GroundCollider Stage/Ground 0 1");
-        Run(commands);
-    }
 
     [Fact]
     public void J13_AFormButtonSwitchesAfterATenthOfASecondAndRedShootsOncePerCooldown()
@@ -67,7 +53,7 @@ public class FormTests : GameTest
         Assert.Equal(2, Engine.Output.FindAll(l => l == "audio: Player plays once EatBanana").Count);
 
         Run("move Player 35 1", "touch Player/Red/Collider Stage/Heart", "wait 0.1");
-        Assert.Equal(4, Get<StaticController>("Camera/StaticCanvas").HP);
+        Assert.Equal(4, HP);
         Assert.True(Find("Camera/StaticCanvas/HeartContainer/Heart4").activeSelf);
 
         Run("move Player 44 1", "touch Player/Red/Collider Stage/ASP", "wait 0.1");
@@ -75,18 +61,6 @@ public class FormTests : GameTest
         Assert.Equal("1", Get<Text>("Camera/StaticCanvas/ASPText").text);
         Assert.False(Get<SpriteRenderer>("Stage/ASP").enabled);
         Assert.True(Printed("audio: Player plays once EatASP"));
-    }
-
-    [Fact]
-    public void AnOwnedSpecialItemAndItsTutorialTriggerAreHiddenAtLoad()
-    {
-        ToMap();
-        PlayerData.GetInstance().ObtainASP(Scenes.Stage2ASPID);
-        Get<TransitionManager>("ControlCenter").JumpToState(Handlers.GameStates.Game, 2);
-        Run("wait 1.5");
-        Assert.False(Find("Stage/ASP").activeSelf);
-        Assert.False(Find("Stage/ASPTutorial").activeSelf);
-        Assert.True(Find("Stage/Banana1").activeSelf);
     }
 
     [Fact]

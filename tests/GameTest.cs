@@ -14,6 +14,8 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    protected const string HUD = "Camera/HUD";
+
     protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "monkey-tests", Guid.NewGuid().ToString("N"));
 
     protected GameTest()
@@ -44,8 +46,10 @@ public abstract class GameTest : IDisposable
     {
         Boot();
         PlayerData.GetInstance().IsFirstStarted = false;
-        Run("tap Intro SkipBtnClicked", "wait 0.7", "tap MainMenu PlayBtnPressed", "wait 1.5");
+        SkipIntroAndPressPlay();
     }
+
+    protected static void SkipIntroAndPressPlay() { Run("tap Intro SkipBtnClicked", "wait 0.7", "tap MainMenu PlayBtnPressed", "wait 1.5"); }
 
     /// <summary>
     /// From the map into a stage: the dots reveal its area button, which opens the pre-game
@@ -57,6 +61,16 @@ public abstract class GameTest : IDisposable
         for (int i = 1; i < stageId; i++) Run("tap MapControlCenter NextStagePressed", "wait 4.1");
         Run("tap MapCanvas/Map/AreaBtns/AreaBtn" + stageId + " OnBtnPressed", "wait 0.6",
             "tap PopupLayer/PreGameUI(Clone) StartBtnPressed", "wait 1.6");
+    }
+
+    /// <summary>
+    /// Stage2 after its countdown, the player landed, then the commands.
+    /// </summary>
+    protected void Play(params string[] commands)
+    {
+        ToStage(2);
+        Run("wait 3.1", "touch Player/GroundCollider Stage/Ground 0 1");
+        Run(commands);
     }
 
     protected static void Run(params string[] commands)
@@ -72,6 +86,10 @@ public abstract class GameTest : IDisposable
         Assert.True(go != null, "no object " + path);
         return go.GetComponent<T>();
     }
+
+    protected static string Track(string path, int track = 0) { return Get<SkeletonAnimation>(path).state.GetCurrent(track)._name; }
+
+    protected static int HP { get { return Get<StaticController>("Camera/StaticCanvas").HP; } }
 
     protected static bool Printed(string line) { return Engine.Output.Contains(line); }
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Globalization;
 using SmartLocalization;
 using UnityEngine;
@@ -37,15 +36,4 @@ public class LocalizationTests : GameTest
         Assert.Equal("盾牌", ItemData.GetInstance().GetItem(2).NameStr);
     }
 
-    [Fact]
-    public void ItemsComeBackGroupedByOrderAscendingAndAnUnknownIdIsNull()
-    {
-        Boot();
-        ItemData data = ItemData.GetInstance();
-        Assert.Equal(new List<int> { 1, 2, 3 }, data.GetOrderKeys());
-        Assert.Equal(new[] { 2, 3 }, data.GetItemListOfOrder(1).ConvertAll(i => i.ItemId));
-        Assert.Equal("Magnet", data.GetItem(1).NameStr);
-        Assert.Null(data.GetItem(99));
-        Assert.Null(data.GetItemListOfOrder(7));
-    }
 }

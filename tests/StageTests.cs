@@ -6,8 +6,6 @@ using Xunit;
 
 public class StageTests : GameTest
 {
-    const string HUD = "Camera/HUD";
-
     static float X(string path) { return Find(path).transform.position.x; }
 
     [Fact]
@@ -66,7 +64,7 @@ public class StageTests : GameTest
         ToStage(2);
         Run("wait 3.1", "move Player 30 1");
         for (int i = 0; i < 3; i++) Run("touch Player/Red/Collider Stage/Spike", "wait 1.1");
-        Assert.Equal(0, Get<StaticController>("Camera/StaticCanvas").HP);
+        Assert.Equal(0, HP);
         Assert.False(Find("Player/GroundCollider").activeSelf);
         Assert.Equal(10f, Get<Rigidbody2D>("Player").velocity.y);
         Assert.True(Printed("audio: Player plays once Die"));
@@ -75,7 +73,7 @@ public class StageTests : GameTest
         Assert.Equal(-200 + 400 * 30f / 150f, Find(HUD + "/GameOverMenu(Clone)/UI/ProgressMonkey").transform.localPosition.x, 1);
         Run("tap Camera/HUD/GameOverMenu(Clone) RestartBtnClicked", "wait 1.2");
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(3, Get<StaticController>("Camera/StaticCanvas").HP);
+        Assert.Equal(3, HP);
         Assert.True(Find("Player/GroundCollider").activeSelf);
     }
 
@@ -88,7 +86,7 @@ public class StageTests : GameTest
 
         Run("move Player 35 1", "touch Player/Red/Collider Stage/Heart", "wait 0.6");
         Assert.Equal(1f, Get<Image>("Camera/StaticCanvas/HeartContainer/Heart3").color.a);
-        Assert.Equal(3, Get<StaticController>("Camera/StaticCanvas").HP);
+        Assert.Equal(3, HP);
 
         StaticController sc = Get<StaticController>("Camera/StaticCanvas");
         sc.AddHP();
@@ -103,7 +101,7 @@ public class StageTests : GameTest
     {
         ToStage(2);
         Run("wait 3.1", "move Player 150 1", "touch Player/Red/Collider Stage/EndPoint", "wait 0.1");
-        Assert.Equal("Finish", Get<SkeletonAnimation>("Stage/EndPoint/Anime").state.GetCurrent(0)._name);
+        Assert.Equal("Finish", Track("Stage/EndPoint/Anime"));
         Assert.True(Printed("audio: Player plays once EndPoint"));
         Assert.Equal("GameHUDSlideBtn", Get<Animator>(HUD)._state);
         float camX = X("Camera");
@@ -122,6 +120,7 @@ public class StageTests : GameTest
 
         Run("tap Camera/HUD/WinMenu(Clone) FBBtnClicked", "tap Camera/HUD/WinMenu(Clone) TRBtnClicked",
             "tap Camera/HUD/WinMenu(Clone) WCBtnClicked", "tap Camera/HUD/WinMenu(Clone) RestartBtnClicked", "wait 1.2");
+        Assert.True(Printed("url: https://www.facebook.com/sharer/sharer.php?u=https%3A%2F%2Fmonkeyband.example.com"));
         Assert.Equal(2, Engine.Output.FindAll(l => l == "scene: Stage2 loaded").Count);
     }
 }

@@ -43,19 +43,6 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void J2_PlayWithASaveGoesToTheMap()
-    {
-        Boot();
-        PlayerData.GetInstance().IsFirstStarted = false;
-        PlayerData.GetInstance().Save();
-        Restart();
-        Boot();
-        Run("tap Intro SkipBtnClicked", "wait 1", "tap MainMenu PlayBtnPressed", "wait 1");
-        Assert.Equal(GameStates.Map, Get<TransitionManager>("ControlCenter").State);
-        Assert.True(Printed("scene: load Map"));
-    }
-
-    [Fact]
     public void J2_MenuButtonsPulseAndTheLogoShowsAfterItsDelay()
     {
         Boot();
@@ -90,7 +77,9 @@ public class StartTests : GameTest
 
         Restart();
         Boot();
-        Run("tap Intro SkipBtnClicked", "wait 1", "tap MainMenu PlayBtnPressed", "wait 0.1");
+        Run("tap Intro SkipBtnClicked", "wait 1", "tap MainMenu PlayBtnPressed", "wait 1");
+        Assert.Equal(GameStates.Map, Get<TransitionManager>("ControlCenter").State);
+        Assert.True(Printed("scene: load Map"));
         pd = PlayerData.GetInstance();
         Assert.Equal(12, pd.GetBanana());
         Assert.True(pd.HasObtainedASP("asp-1"));

@@ -6,7 +6,6 @@ using Xunit;
 
 public class TutorialTests : GameTest
 {
-    const string HUD = "Camera/HUD";
     static readonly string[] Buttons = { "jumpBtnPressed", "specialBtnBegin", "RedBtnPressed", "BlueBtnPressed", "yellowBtnPressed", "PurpleBtnPressed" };
     static readonly string[] Own =
     {
@@ -14,12 +13,10 @@ public class TutorialTests : GameTest
         "yellowBtnPressed", "specialBtnBegin", "specialBtnBegin", "PurpleBtnPressed", "specialBtnBegin", "specialBtnBegin"
     };
 
-    void Play() { Run("tap Intro SkipBtnClicked", "wait 0.7", "tap MainMenu PlayBtnPressed", "wait 1.5"); }
-
     void ToTutorial()
     {
         Boot();
-        Play();
+        SkipIntroAndPressPlay();
         Run("wait 3.1", "touch Player/GroundCollider Stage/Ground 0 1");
     }
 
@@ -59,7 +56,7 @@ public class TutorialTests : GameTest
 
         Restart();
         Boot();
-        Play();
+        SkipIntroAndPressPlay();
         Assert.Equal(GameStates.Map, Get<TransitionManager>("ControlCenter").State);
         Assert.True(Printed("scene: load Map"));
     }
@@ -149,7 +146,7 @@ public class TutorialTests : GameTest
     {
         Boot();
         PlayerData.GetInstance().ObtainASP(Scenes.TutorialASP);
-        Play();
+        SkipIntroAndPressPlay();
         Assert.Equal(GameStates.Game, Get<TransitionManager>("ControlCenter").State);
         Assert.False(Find("Stage/TutorialTrigger2").activeSelf);
         Assert.False(Find("Stage/ASP").activeSelf);
