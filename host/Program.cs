@@ -52,7 +52,7 @@ public static class Program
                     Wait(float.Parse(a[1], Inv));
                     break;
                 case "tap":
-                    Tap(a[1], a[2], a.Length > 3 ? a[3] : null);
+                    Tap(a[1], a[2]);
                     break;
                 case "drag":
                     Drag(a[1], float.Parse(a[2], Inv), float.Parse(a[3], Inv));
@@ -114,11 +114,11 @@ public static class Program
     /// <summary>
     /// A button wired in the scene is pressed: the message goes to that object.
     /// </summary>
-    public static void Tap(string path, string method, string arg = null)
+    public static void Tap(string path, string method)
     {
         GameObject go = Find(path);
         if (!go.activeInHierarchy) Engine.Print(path + " is inactive");
-        else if (!Engine.Send(go, method, arg)) Engine.Print("no " + method + " on " + path);
+        else if (!Engine.Send(go, method, null)) Engine.Print("no " + method + " on " + path);
     }
 
     /// <summary>

@@ -56,7 +56,6 @@ namespace StandIn
             UnityEngine.Random.seed = 12345;
             AudioListener.volume = 1;
             Physics2D.ResetIgnored();
-            Spine.AnimationState.Durations.Clear();
             SmartLocalization.LanguageManager.ResetInstance();
         }
 
@@ -450,10 +449,10 @@ namespace StandIn
             return found;
         }
 
-        static bool Call(Behaviour b, string name, params object[] args)
+        static void Call(Behaviour b, string name, params object[] args)
         {
             MethodInfo m = FindMethod(b.GetType(), name, args.Length);
-            if (m == null) return false;
+            if (m == null) return;
             try
             {
                 m.Invoke(b, args);
@@ -462,7 +461,6 @@ namespace StandIn
             {
                 Error(b.GetType().Name + "." + name + " on " + PathOf(b.gameObject) + ": " + e.InnerException);
             }
-            return true;
         }
 
         /// <summary>
@@ -478,15 +476,10 @@ namespace StandIn
                 if (b == null || !_awoken.Contains(b) || b._destroyed) continue;
                 MethodInfo m = FindMethod(b.GetType(), method, args.Length);
                 if (m == null) continue;
-                object[] callArgs = args;
-                if (args.Length == 1 && arg is string && m.GetParameters()[0].ParameterType != typeof(string))
-                {
-                    callArgs = new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
-                }
                 received = true;
                 try
                 {
-                    m.Invoke(b, callArgs);
+                    m.Invoke(b, args);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -539,11 +532,9 @@ namespace StandIn
             Routine r = new Routine();
             r.Owner = owner;
             r.Root = routine;
-            r.Stack.Push(routine);
-            r.Handle = new Coroutine();
             _routines.Add(r);
             StepRoutine(r);
-            return r.Handle;
+            return new Coroutine();
         }
 
         internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -556,42 +547,30 @@ namespace StandIn
 
         static void StepRoutine(Routine r)
         {
-            while (!r.Done)
+            bool moved;
+            try
             {
-                IEnumerator top = r.Stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Error("coroutine of " + r.Owner.GetType().Name + " on " + PathOf(r.Owner.gameObject) + ": " + e);
-                    r.Done = true;
-                    break;
-                }
-                if (!moved)
-                {
-                    r.Stack.Pop();
-                    if (r.Stack.Count == 0) r.Done = true;
-                    continue;
-                }
-                object y = top.Current;
-                r.Frame = _frame;
-                r.ResumeAt = -1;
-                r.Wait = null;
-                r.EndOfFrame = false;
-                if (y is IEnumerator)
-                {
-                    r.Stack.Push((IEnumerator)y);
-                    continue;
-                }
-                if (y is WaitForSeconds) r.ResumeAt = TimeNow + ((WaitForSeconds)y)._seconds;
-                else if (y is WaitForEndOfFrame) r.EndOfFrame = true;
-                else if (y is AsyncOperation || y is Coroutine) r.Wait = y;
+                moved = r.Root.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Error("coroutine of " + r.Owner.GetType().Name + " on " + PathOf(r.Owner.gameObject) + ": " + e);
+                r.Done = true;
                 return;
             }
-            r.Handle._done = true;
+            if (!moved)
+            {
+                r.Done = true;
+                return;
+            }
+            object y = r.Root.Current;
+            r.Frame = _frame;
+            r.ResumeAt = -1;
+            r.Wait = null;
+            r.EndOfFrame = false;
+            if (y is WaitForSeconds) r.ResumeAt = TimeNow + ((WaitForSeconds)y)._seconds;
+            else if (y is WaitForEndOfFrame) r.EndOfFrame = true;
+            else if (y is AsyncOperation) r.Wait = y;
         }
 
         static bool Ready(Routine r)
@@ -599,7 +578,6 @@ namespace StandIn
             if (r.Frame >= _frame) return false;
             if (r.ResumeAt >= 0) return TimeNow >= r.ResumeAt - 1e-6;
             if (r.Wait is AsyncOperation) return ((AsyncOperation)r.Wait).isDone;
-            if (r.Wait is Coroutine) return ((Coroutine)r.Wait)._done;
             return true;
         }
 
@@ -618,8 +596,6 @@ namespace StandIn
         {
             public MonoBehaviour Owner;
             public IEnumerator Root;
-            public readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
-            public Coroutine Handle;
             public bool Done;
             public int Frame;
             public double ResumeAt = -1;

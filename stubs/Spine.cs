@@ -1,7 +1,7 @@
 // Stand-in for the skeletal animation runtime (Spine, and its engine component
 // SkeletonAnimation): each track keeps its animation and queue; a non-looping animation
 // completes after its duration, a looping one at the end of each loop, raising Complete and
-// starting the queued one. Durations come from the scene (Durations), else a plain 1 s.
+// starting the queued one. Every duration is a plain 1 s.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,14 +22,7 @@ namespace Spine
         internal float _time;
         internal int _completions;
 
-        internal float Duration
-        {
-            get
-            {
-                float d;
-                return AnimationState.Durations.TryGetValue(_name, out d) ? d : 1f;
-            }
-        }
+        internal float Duration { get { return 1f; } }
 
         public override string ToString() { return _name + (_loop ? " (loop)" : ""); }
     }
@@ -39,8 +32,6 @@ namespace Spine
         public delegate void CompleteDelegate(AnimationState state, int trackIndex, int loopCount);
 
         public event CompleteDelegate Complete;
-
-        internal static readonly Dictionary<string, float> Durations = new Dictionary<string, float>();
 
         readonly Dictionary<int, TrackEntry> _current = new Dictionary<int, TrackEntry>();
         readonly Dictionary<int, List<TrackEntry>> _queue = new Dictionary<int, List<TrackEntry>>();

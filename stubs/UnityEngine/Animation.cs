@@ -190,14 +190,8 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        internal bool _isPlaying;
+        public void Play() { }
 
-        public bool Play()
-        {
-            _isPlaying = true;
-            return true;
-        }
-
-        public void Stop() { _isPlaying = false; }
+        public void Stop() { }
     }
 }

@@ -205,8 +205,6 @@ namespace UnityEngine
     {
         int _mask;
 
-        public int value { get { return _mask; } set { _mask = value; } }
-
         public static implicit operator int(LayerMask mask) { return mask._mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m = new LayerMask(); m._mask = intVal; return m; }
     }

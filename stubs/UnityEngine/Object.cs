@@ -44,8 +44,6 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 
-        public static Object Instantiate(Object original) { return Engine.Instantiate(original); }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original); }
     }
 
@@ -186,8 +184,8 @@ namespace UnityEngine
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
 
-        public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
+        public override string name { get { return _gameObject.name; } }
+        public string tag { get { return _gameObject.tag; } }
 
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
@@ -245,8 +243,6 @@ namespace UnityEngine
             get { return _parent; }
             set { SetParent(value, true); }
         }
-
-        public void SetParent(Transform p) { SetParent(p, true); }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {

@@ -82,10 +82,7 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal bool _done;
-    }
+    public sealed class Coroutine : YieldInstruction { }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -121,10 +118,9 @@ namespace UnityEngine
     {
         [SerializeField] internal AudioClip _clip;
         [SerializeField] internal bool _playOnAwake = true;
-        internal bool _isPlaying;
 
         public AudioClip clip { get { return _clip; } set { _clip = value; } }
-        public bool playOnAwake { get { return _playOnAwake; } set { _playOnAwake = value; } }
+        public bool playOnAwake { set { _playOnAwake = value; } }
 
         void Report(string what, AudioClip c)
         {
@@ -134,7 +130,6 @@ namespace UnityEngine
 
         public void Play()
         {
-            _isPlaying = _clip != null;
             Report("plays", _clip);
         }
 
@@ -145,7 +140,6 @@ namespace UnityEngine
 
         public void Stop()
         {
-            _isPlaying = false;
             Report("stops", _clip);
         }
     }

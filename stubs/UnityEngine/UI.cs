@@ -1,5 +1,6 @@
 // Stand-in for the engine's UI package (UnityEngine.UI): Text, Image, the graphic base classes
-// and CanvasScaler, holding what the scripts set and read. Nothing is drawn.
+// and CanvasScaler, holding what the scripts set and read, and UnityEngine.EventSystems: the
+// pointer event data and drag and drop handler interfaces. Nothing is drawn.
 namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
