@@ -983,7 +983,7 @@ public static class Scenes
         hulk.StackThrowRockOffsetY = 2;
         hulk.ShootThrowRockOffsetX = -1;
         hulk.ShootThrowRockOffsetY = 1;
-        hulk.StackHeight = -1;
+        hulk.StackHeight = 1;
         // per phase, indexed by HP - 1: the last boss heart first
         hulk.StackChance = new List<float> { 1, 1, 1 };
         hulk.ShootChance = new List<float> { 2, 1, 0 };
@@ -992,7 +992,7 @@ public static class Scenes
         hulk.MaxStoneThrew = new List<int> { 5, 4, 3 };
         hulk.AttacksBeforeDash = new List<int> { 3, 2, 2 };
         hulk.OutOfScreenAtkCooldown = new List<float> { 2.2f, 2.2f, 2.2f };
-        hulk.AttacksOutOfScreen = new List<int> { 3, 3, 3 };
+        hulk.AttacksOutOfScreen = new List<int> { 1, 1, 1 };
         hulk.NumStoneThrewOutOfScreen = new List<int> { 3, 3, 3 };
         hulk.ATBNormlResImgList = new List<Sprite>(Sprites("BossRes1", "BossRes2", "BossRes3"));
         hulk.CloseUpResDur = 1.5f;
@@ -1050,7 +1050,7 @@ public static class Scenes
         figure.AddComponent<Image>().sprite = Sprite(name);
         Animator a = Anim(figure);
         a.Clip(who + "_CloseUp_in", 0.5f);
-        a.Clip(who + "_CloseUp_out", 0.5f);
+        a.Clip(who + "_CloseUp_out", 0.25f);
         return figure;
     }
 

@@ -453,32 +453,32 @@ public class BossHulkLemur : MonoBehaviour
 				_attackNum = 0;
 				_state = LEMUR_HULK_STATE.STATE_INIT_ATB;
 			} else {
-				// A new coroutine starts every time the cooldown elapses; each one keeps calling
-				// itself until _attackNum reaches the rock count for this phase.
-				StartCoroutine (WaitAndThrowStoneOutOfScreen ());
+				// A new burst starts every time the cooldown elapses; each one keeps calling itself
+				// until it has thrown the rock count for this phase.
+				_attackNum++;
+				StartCoroutine (WaitAndThrowStoneOutOfScreen (0));
 			}
 		}
 	}
 
 
-	IEnumerator WaitAndThrowStoneOutOfScreen ()
+	IEnumerator WaitAndThrowStoneOutOfScreen (int stoneNum)
 	{
 		yield return new WaitForSeconds (0.5f);
 
 		int numRock = NumStoneThrewOutOfScreen [ListIdx];
 
-		if (_attackNum < numRock) {
+		if (stoneNum < numRock) {
 			Vector3 dir = Vector3.right * -1.0f;
 			Vector3 pos = transform.position;
 			pos.x += 5;
 			// Rounding gives a whole-number lift from 0 to 8 above the boss's height.
 			pos.y += Mathf.RoundToInt (UnityEngine.Random.Range (0f, 8));
 
-			// Passing numRock - _attackNum as the depth means earlier rocks in the burst draw
+			// Passing numRock - stoneNum as the depth means earlier rocks in the burst draw
 			// above later ones.
-			CreateRock (dir, pos, HULK_THROW_TYPE.STATE_SHOOT, numRock - _attackNum, 2f);
-			_attackNum++;
-			StartCoroutine (WaitAndThrowStoneOutOfScreen ());
+			CreateRock (dir, pos, HULK_THROW_TYPE.STATE_SHOOT, numRock - stoneNum, 2f);
+			StartCoroutine (WaitAndThrowStoneOutOfScreen (stoneNum + 1));
 		}
 	}
 
@@ -493,7 +493,7 @@ public class BossHulkLemur : MonoBehaviour
 		_throwNum = 0;
 		// This compares the two lists themselves rather than their entries at ListIdx.
 		if (MinStoneThrew != MaxStoneThrew) {
-			_throwNum = Mathf.RoundToInt (UnityEngine.Random.Range (MinStoneThrew [ListIdx], MaxStoneThrew [ListIdx]));
+			_throwNum = Mathf.RoundToInt (UnityEngine.Random.Range (MinStoneThrew [ListIdx], MaxStoneThrew [ListIdx] + 1));
 		} else {
 			_throwNum = MinStoneThrew [ListIdx];
 		}
@@ -608,9 +608,9 @@ public class BossHulkLemur : MonoBehaviour
 
 				CreateRock (_lastStackPos, transform.position, HULK_THROW_TYPE.STATE_STACK, depthAdd);
 			} else {
-				// Each further rock in the pile aims StackHeight lower than the previous one, e.g.
-				// GroundY 0 and StackHeight 1 give targets 0, -1, -2.
-				_lastStackPos.y -= StackHeight;
+				// Each further rock in the pile aims StackHeight higher than the previous one, e.g.
+				// GroundY 0 and StackHeight 1 give targets 0, 1, 2.
+				_lastStackPos.y += StackHeight;
 
 				CreateRock (_lastStackPos, transform.position, HULK_THROW_TYPE.STATE_STACK, depthAdd);
 			}
@@ -636,6 +636,7 @@ public class BossHulkLemur : MonoBehaviour
 		// boss is held still here.
 		if (transform.position.x - _playerObj.transform.position.x < OffsetWithPlayer) {
 			_state = LEMUR_HULK_STATE.STATE_START_ATB;
+			_hasShownCloseUp = false;
 			PlayData playData = PlayData.GetInstance ();
 			playData.GetCameraObj ().GetComponent <MainCamTrace> ().SetMotionBlurEnable (true);
 			_btnBehaviour.HUDSlideOut ();
@@ -668,9 +669,9 @@ public class BossHulkLemur : MonoBehaviour
 
 		_ctime += Time.unscaledDeltaTime;
 
-		// _hasShownCloseUp is never set, so this call repeats every frame after the delay.
 		if (_ctime > _closeUpDelay && !_hasShownCloseUp) {
 			_closeUpScript.ShowDefault ();
+			_hasShownCloseUp = true;
 		}
 	}
 

@@ -255,6 +255,7 @@ public class BtnBehaviour : CEMBase
 			break;
 		case MONKEY_STATE.BLUE_NORMAL:
 		case MONKEY_STATE.BLUE_FLY:
+		case MONKEY_STATE.BLUE_GLIDE:
 			targetSpr = BlueSpecial;
 			break;
 		case MONKEY_STATE.YELLOW_NORMAL:

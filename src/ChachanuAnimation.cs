@@ -42,9 +42,10 @@ public class ChachanuAnimation : PlayerAnimation {
 	}
 	
 	IEnumerator EndShooting() {
-		// After 0.4 s this forces Walking, whatever the state is by then.
+		// After 0.4 s a shot still showing goes back to Walking.
 		yield return new WaitForSeconds(0.4f);
-		SetState(PlayerAnimationState.STATE_RUNNING);
+		if (_state == PlayerAnimationState.STATE_SHOOTING)
+			SetState(PlayerAnimationState.STATE_RUNNING);
 	}
 
 	void ShootingUpgraded() {

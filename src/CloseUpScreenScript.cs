@@ -90,9 +90,7 @@ public class CloseUpScreenScript : MonoBehaviour
 			EnemyWin.GetComponent<Animator>().Play("Boss_CloseUp_out");
 		}
 		
-		// The wait length is read from PlayerDefault's animator, not from the pair that is
-		// animating out.
-		_animDur = CommonUtils.GetCurrentClipDuration(PlayerDefault.GetComponent<Animator>(), 0);
+		_animDur = CommonUtils.GetCurrentClipDuration((_isPlayerWon ? PlayerWin : PlayerLose).GetComponent<Animator>(), 0);
 
 		_state = CLOSE_UP_SCREEN_STATE.STATE_OUT;
 	}

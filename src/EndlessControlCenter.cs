@@ -168,15 +168,14 @@ public class EndlessControlCenter : MonoBehaviour {
     }
 
     /// <summary>
-    /// Waits 0.1 s so loaded scene objects exist. Each root object must be named like its scene, or
-    /// it is dropped from the queue unregistered.
+    /// Waits 0.1 s so loaded scene objects exist. Each root object must be named like its scene; one
+    /// not found yet stays in the queue for the call its own load starts.
     /// </summary>
     private IEnumerator WaitAndInit()
     {
         yield return new WaitForSeconds(0.1f);
-        while (_initQueue.Count > 0)
+        foreach (string objName in _initQueue.ToArray())
         {
-            string objName = _initQueue[0];
             Debug.Log("Init " + objName);
             GameObject obj = GameObject.Find(objName);
             if (obj != null)
@@ -185,8 +184,8 @@ public class EndlessControlCenter : MonoBehaviour {
                 _infoMap[objName] = info;
                 registerActiveInfo(info, ref _currBound);
                 _activator.ActivateGroundObject(obj);
+                _initQueue.Remove(objName);
             }
-            _initQueue.Remove(objName);
         }
         _isLoadingAsync = false;
         // Init only completes if exactly InitGenCount sections are active at this point.
@@ -197,11 +196,11 @@ public class EndlessControlCenter : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns 0..range-1 except in the rare case where the float draw equals range.
+    /// Returns 0..range-1.
     /// </summary>
     private int GetRand(int range)
     {
-        return Mathf.FloorToInt(Random.Range(0f, (float)range));
+        return Random.Range(0, range);
     }
 
 	// Update is called once per frame

@@ -45,9 +45,7 @@ public class EndlessPauseMenu : Popup {
 
     public void ResumeBtnClicked()
     {
-        // The click sound is played both before and after the delegate, so it is heard twice.
         ResumeBtn.GetComponent<Animator>().Play("NextStageBtn_press");
-        mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
         ResumeDelegate();
         mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
     }
@@ -55,14 +53,12 @@ public class EndlessPauseMenu : Popup {
     public void RestartBtnClicked()
     {
         RestartBtn.GetComponent<Animator>().Play("Step2_PlayBtn_press");
-        mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
         RestartDelegate();
         mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
     }
     public void ReturnToMapBtnClicked()
     {
         ReturnToMapBtn.GetComponent<Animator>().Play("Step2_PlayBtn_press");
-        mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
         ReturnMapDelegate();
         mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
     }

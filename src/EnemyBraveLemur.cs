@@ -150,6 +150,8 @@ public class EnemyBraveLemur : EnemyBase
         // Waits 0.25 s so the stone appears partway through the "Throw" animation, not at its
         // first frame.
         yield return new WaitForSeconds(0.25f);
+        if (_state == (int)ACTOR_STATE.STATE_DISPOSE)
+            yield break;
 
         // Predictive aiming
         Vector2 stoneVelocity = Vector2.zero;
@@ -212,6 +214,8 @@ public class EnemyBraveLemur : EnemyBase
     private IEnumerator EndThrow()
     {
         yield return new WaitForSeconds(0.5f);
+        if (_state == (int)ACTOR_STATE.STATE_DISPOSE)
+            yield break;
 
         _anime.skeleton.SetToSetupPose();
         _anime.state.AddAnimation(0, "Stand", true, 0.0f);

@@ -61,12 +61,9 @@ public class EnemyFlyLemur : EnemyBase
         _alertDur = 0.1f;
         _alertTC = 0.0f;
         _attackTC = 0.0f;
-        // This reads mEnemyConstants before the null check just below, so that check does not
-        // protect this line.
-        _attackCD = mEnemyConstants.FlyLemurAttackCD;
-
         if (mEnemyConstants != null)
         {
+            _attackCD = mEnemyConstants.FlyLemurAttackCD;
             initEnemy(mEnemyConstants.FlyLemurAlertSqrRange);
         }
 

@@ -48,7 +48,6 @@ public class GameOverMenuScript : Popup {
     public void RestartBtnClicked()
     {
         RestartBtn.GetComponent<Animator>().Play("Step2_PlayBtn_press");
-        mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
         RestartDelegate();
         mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
     }
@@ -56,7 +55,6 @@ public class GameOverMenuScript : Popup {
     public void ReturnToMapBtnClicked()
     {
         ReturnToMapBtn.GetComponent<Animator>().Play("Step2_PlayBtn_press");
-        mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
         ReturnMapDelegate();
         mAudioSrc.PlayOneShot(mWorldConstants.BtnClickedSfx);
     }

@@ -117,7 +117,7 @@ public class HulkStoneFlight : MonoBehaviour
         Quaternion nowQuat = transform.localRotation;
         Vector3 nowEuler = nowQuat.eulerAngles;
         nowEuler.z -= (0.1f);
-        nowQuat.SetFromToRotation(nowQuat.eulerAngles, nowEuler);
+        nowQuat.eulerAngles = nowEuler;
         transform.localRotation = nowQuat;
 
         // While the stone is more than 8.5 units ahead of the player, the warning marker is pinned

@@ -36,14 +36,14 @@ public class InventoryMenuScript : Popup {
 					// centre, sits at StartY.
 					if(isFirst) {
 						isFirst = false;
-						_currY += rt.rect.height/2;
+						_currY -= rt.rect.height/2;
 					}
 					Vector3 v3 = rt.localPosition;
 					v3.y = _currY;
 					rt.localPosition = v3;
 					gObj.GetComponent<InventoryBox>().SetItem(item);
 					// Each box steps down by its own height, e.g. StartY 0 with 80-high boxes puts
-					// centres at 40, -40, -120.
+					// centres at -40, -120, -200.
 					_currY = _currY - rt.rect.height;
 					totalGap += rt.rect.height;
 				}

@@ -86,8 +86,7 @@ public class MainCamTrace : CEMBase {
             bool hasYMoved = false;
 
 
-            // The vertical threshold uses camOffsetX and not camOffsetY.
-            if (Mathf.Abs(playerPos.y - camPos.y) > camOffsetX + YTolerance) {
+            if (Mathf.Abs(playerPos.y - camPos.y) > camOffsetY + YTolerance) {
                 Vector3 tmpTrgPos = new Vector3();
                 tmpTrgPos.Set(playerPos.x, playerPos.y - camOffsetY, -10);
                 newPos = Vector3.Lerp(camPos, tmpTrgPos,

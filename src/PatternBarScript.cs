@@ -171,17 +171,13 @@ public class PatternBarScript : MonoBehaviour {
             PatternGlyphScript script = obj.GetComponent<PatternGlyphScript>();
             float width = script.Width;
             
-            // The first glyph's half-width is added only once. Its centre then sits half a width
-            // in, and each next centre is one of that glyph's own widths further on, which assumes
-            // equal widths after the first.
-            if (i == 0) {
-                targetPosX += width / 2;
-            }
+            // Each centre sits half its own width past the previous glyph's edge.
+            targetPosX += width / 2;
 
             _activeGlyphOriginXList.Add(obj.transform.localPosition.x);
             _activeGlyphTargetXList.Add(targetPosX);
 
-            targetPosX += width;
+            targetPosX += width / 2;
         }
     }
 
@@ -227,15 +223,14 @@ public class PatternBarScript : MonoBehaviour {
             float targetX = _activeGlyphTargetXList[i];
             float xDist = targetX - originX;
             // Each frame moves a fixed fraction of the full distance, so a move takes about
-            // 1/AdjustGlyphTime seconds. If originX equals targetX, the glyph never reports
-            // completed.
+            // 1/AdjustGlyphTime seconds.
             float posChange = xDist * (Time.unscaledDeltaTime * AdjustGlyphTime);
 
             Vector3 pos = obj.transform.localPosition;
             pos.x += posChange;
 
             //Make sure it stops at the target
-            if (targetX > originX && pos.x > targetX)
+            if (targetX >= originX && pos.x >= targetX)
                 pos.x = targetX;
             else if (originX > targetX && pos.x < targetX)
                 pos.x = targetX;

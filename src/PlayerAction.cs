@@ -238,9 +238,6 @@ public class PlayerAction : GameObjBase
                         stuck = true;
                         if (_stuckType > STUCK_TYPE.TYPE_MEDIUM)
                             _stuckType = STUCK_TYPE.TYPE_MEDIUM;
-                        // Stops at the first blocking medium tunnel; tunnels later in the map are
-                        // not checked this tick.
-                        break;
                     }
                 }
                 else if (enteredTunnel.tag == "TunnelBig")
@@ -248,8 +245,6 @@ public class PlayerAction : GameObjBase
                     if (!CanPassTunnel(enteredTunnel.tag))
                     {
                         stuck = true;
-                        // A blocking big tunnel ends the scan and leaves _stuckType at TYPE_LARGE.
-                        break;
                     }
                 }
             }
@@ -821,10 +816,11 @@ public class PlayerAction : GameObjBase
 	 // ******* Special Actions *******
     IEnumerator WaitToSwitch(MONKEY_STATE state)
     {
-        // The form changes 0.1 s after the sound and particle begin; a death in between does not
-        // cancel the pending switch.
+        // The form changes 0.1 s after the sound and particle begin; a death in between cancels
+        // the pending switch.
         yield return new WaitForSeconds(0.1f);
-        setState(state);
+        if (_monkeyState != MONKEY_STATE.DEAD)
+            setState(state);
     }
 
     public void SwitchReset()
@@ -1321,7 +1317,7 @@ public class PlayerAction : GameObjBase
         }
         else if (tunnelTag == "TunnelBig")
         {
-            return ((_monkeyState != MONKEY_STATE.PURPLE_CRUSH && _monkeyState != MONKEY_STATE.PURPLE_CRUSH)
+            return ((_monkeyState != MONKEY_STATE.PURPLE_CRUSH && _monkeyState != MONKEY_STATE.PURPLE_NORMAL)
             ? true : false);
         }
 

@@ -170,7 +170,7 @@ public class PlayerAnimation : MonoBehaviour {
 		// When any track completes, the character returns to the state it had before the hit.
 		_animation.state.Complete += HurtAnimationCompleted;
 
-        _hurtPrevState = prevState;
+        SaveHurtPrevState(prevState);
 	}
 
 	protected virtual void SetHurtAnimation(int prevState) {
@@ -179,6 +179,13 @@ public class PlayerAnimation : MonoBehaviour {
 		_animation.state.AddAnimation(1, "Hit_UpperBody", true, 0);
 		if (PlayAudioCB != null) {
 			PlayAudioCB (HitSfx);
+		}
+	}
+
+	// A hit during another hit keeps the state from before the first, so no hit is ever restored.
+	void SaveHurtPrevState(int prevState) {
+		if (prevState != PlayerAnimationState.STATE_HURT && prevState != PlayerAnimationState.STATE_SLIP && prevState != PlayerAnimationState.STATE_SPIKE) {
+			_hurtPrevState = prevState;
 		}
 	}
 
@@ -197,7 +204,7 @@ public class PlayerAnimation : MonoBehaviour {
 
 		_animation.state.Complete += HurtAnimationCompleted;
 
-        _hurtPrevState = prevState;
+        SaveHurtPrevState(prevState);
     }
 
 	protected virtual void SetSlipAnimation(int prevState) {
@@ -214,7 +221,7 @@ public class PlayerAnimation : MonoBehaviour {
 
 		_animation.state.Complete += HurtAnimationCompleted;
 
-        _hurtPrevState = prevState;
+        SaveHurtPrevState(prevState);
     }
 
 	protected virtual void SetSpikeAnimation(int prevState) {

@@ -85,8 +85,9 @@ public class PlayerData {
     }
 
     public bool consumeASP(int asp) {
-        if (_consumedASP + asp < _obtainedASPList.Count) {
+        if (_consumedASP + asp <= _obtainedASPList.Count) {
             _consumedASP += asp;
+            Save();
             return true;        
         }
 
@@ -138,9 +139,10 @@ public class PlayerData {
         string savedFile = Application.persistentDataPath + "/CEMonkey.dat";
         if (File.Exists(savedFile)) {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(savedFile, FileMode.Open);
-            SaveData data = (SaveData) bf.Deserialize(file);
-            file.Close();
+            SaveData data;
+            using (FileStream file = File.Open(savedFile, FileMode.Open)) {
+                data = (SaveData) bf.Deserialize(file);
+            }
 
             _banana = data.Banana;
             _consumedASP = data.ConsumedASP;

@@ -209,7 +209,8 @@ public class PlayerMovement : GameObjBase {
     {
         if (_hasStopped)
         {
-            _playerRigidBody.gravityScale = 1.0f;
+            MONKEY_STATE monkeyState = _paScript.getMonkeyState();
+            _playerRigidBody.gravityScale = (monkeyState == MONKEY_STATE.BLUE_FLY || monkeyState == MONKEY_STATE.BLUE_GLIDE) ? FlyGravityScale : 1.0f;
             _playerRigidBody.velocity = _cacheVelocity;
             _playerRigidBody.transform.position = _cachePosition;
             _hasStopped = false;
@@ -326,7 +327,7 @@ public class PlayerMovement : GameObjBase {
             return;
         }
 
-        if (!_hasStopped)
+        if (!_hasStopped && !_isDead)
         {
             ApplyState(_state);
         }

@@ -2,6 +2,7 @@ using UnityEngine;
 using Handlers;
 using UnityEngine.UI;
 using SmartLocalization;
+using System.Globalization;
 
 /// <summary>
 /// Pre-game popup with two slide-in steps; _isStep2 tracks which step is showing.
@@ -50,9 +51,9 @@ public class PregameUIScript : Popup {
 			ValidateReq(StarReq2, false, LocalizationManager.GetInstance().GetString("PreGame.StarReq_2"));
 			GameObject heartIcon = StarReq2.transform.FindChild("HeartIcon").gameObject;
 			// Icon positions come from localized strings; float.Parse throws if a translation is
-			// missing or not a number, and it uses the current culture's decimal separator.
-			float dx = float.Parse(LocalizationManager.GetInstance().GetString("PreGame.StarReq_2_Heart_LocX"));
-			float dy = float.Parse(LocalizationManager.GetInstance().GetString("PreGame.StarReq_2_Heart_LocY"));
+			// missing or not a number. They are written with a dot whatever the device's culture.
+			float dx = float.Parse(LocalizationManager.GetInstance().GetString("PreGame.StarReq_2_Heart_LocX"), CultureInfo.InvariantCulture);
+			float dy = float.Parse(LocalizationManager.GetInstance().GetString("PreGame.StarReq_2_Heart_LocY"), CultureInfo.InvariantCulture);
 			Vector3 v3 = heartIcon.transform.localPosition;
 			v3.x = dx;
 			v3.y = dy;
@@ -62,8 +63,8 @@ public class PregameUIScript : Popup {
 		if(StarReq3 != null) {
 			ValidateReq(StarReq3, false, LocalizationManager.GetInstance().GetString("PreGame.StarReq_3"));
 			GameObject spIcon = StarReq3.transform.FindChild("ASPIcon").gameObject;
-			float dx = float.Parse(LocalizationManager.GetInstance().GetString("PreGame.StarReq_3_ASP_LocX"));
-			float dy = float.Parse(LocalizationManager.GetInstance().GetString("PreGame.StarReq_3_ASP_LocY"));
+			float dx = float.Parse(LocalizationManager.GetInstance().GetString("PreGame.StarReq_3_ASP_LocX"), CultureInfo.InvariantCulture);
+			float dy = float.Parse(LocalizationManager.GetInstance().GetString("PreGame.StarReq_3_ASP_LocY"), CultureInfo.InvariantCulture);
 			Vector3 v3 = spIcon.transform.localPosition;
 			v3.x = dx;
 			v3.y = dy;

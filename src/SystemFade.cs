@@ -104,7 +104,7 @@ public class SystemEffectDelegateBase {
     protected bool HasExceeded(float src, float target, float curr) {
         if (src < target) return curr > target;
         else if (src > target) return curr < target;
-        else return false;
+        else return true;
     }
 
     protected void AddEffectInfo(UnityEngine.Object obj, EffectInfo e) {
@@ -128,7 +128,7 @@ public class SystemFadeDelegate : SystemEffectDelegateBase {
     }
 
     public void StartLerpToTargetOpacity(MaskableGraphic srcRenderer, float src, float target, float smoothing, float duration, bool isReturn, bool repeat) {
-        var col = srcRenderer.material.color;
+        var col = srcRenderer.color;
         col.a = src;
         srcRenderer.color = col;
 		            

@@ -24,9 +24,10 @@ public class TululuAnimation : PlayerAnimation {
 	}
 
     private IEnumerator EndCrushing(){
-        // After 0.333 seconds the character goes back to running whatever state is active then.
+        // After 0.333 seconds a crush still showing goes back to running.
         yield return new WaitForSeconds (0.333f);
-		SetState (PlayerAnimationState.STATE_RUNNING);
+		if (_state == PlayerAnimationState.STATE_CRUSH)
+			SetState (PlayerAnimationState.STATE_RUNNING);
     }
 
 	public void CrushFailed(int prevState) {

@@ -87,7 +87,9 @@ public class BossTests : GameTest
         Run("wait 2.1");
         Assert.Equal(2, _boss.HP);
         Assert.Equal(0f, Time.timeScale);
-        Run("wait 3.2");
+        Run("wait 1.7");
+        Assert.False(On(CloseUp + "/PlayerWin"));
+        Run("wait 1.5");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("GameHUDSlideBtnIn", Get<Animator>(HUD)._state);
         Assert.Equal(0f, Get<Image>("Camera/StaticCanvas/BossHeartContainer/Heart3").color.a);
@@ -155,6 +157,7 @@ public class BossTests : GameTest
         float[] before = shot.Select(r => r.transform.position.x).ToArray();
         Run("wait 0.5");
         for (int i = 0; i < 3; i++) Assert.InRange(before[i] - shot[i].transform.position.x, 3.5f, 4.5f);
+        Assert.All(shot, r => Assert.InRange(r.transform.localRotation.eulerAngles.z, 340f, 359.9f));
     }
 
     [Fact]
@@ -162,6 +165,7 @@ public class BossTests : GameTest
     {
         ToTrigger();
         _boss.AttacksBeforeDash[2] = 0;
+        _boss.AttacksOutOfScreen[2] = 4;
         Run("wait 2.4", "move Stage/Boss 27 1.5", "wait 2.6");
         Assert.Equal(_boss.DashOutSpeed, Get<Rigidbody2D>("Stage/Boss").velocity.x);
 
@@ -179,7 +183,7 @@ public class BossTests : GameTest
         Run("wait 1.1");
         Assert.Equal(3, All("HulkRock(Clone)").Count);
 
-        Run("wait 0.8", "move Player 30 1", "wait 0.1");
+        Run("wait 7.4", "move Player 30 1", "wait 0.1");
         Assert.Equal("PrepareDown", Track("Stage/Boss/Anime"));
         Assert.Equal(1f, Time.timeScale);
         Run("move Player 33 1", "wait 0.6");
@@ -190,7 +194,21 @@ public class BossTests : GameTest
         Run("wait 1");
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(3, Find(Btns).GetComponentsInChildren<PatternBtnScript>().Length);
-        Assert.Equal(3, All("PatternGlyph(Clone)").Count);
+        Assert.Equal(new[] { -60f, 10f, 70f }, All("PatternGlyph(Clone)").Select(g => g.transform.localPosition.x));
+    }
+
+    [Fact]
+    public void ASingleGlyphAlreadyInPlaceStillStartsTheCountdown()
+    {
+        ToTrigger();
+        Run("wait 2.4");
+        ATBPatternPhraseScript duel = Get<ATBPatternPhraseScript>(Duel);
+        duel.GenGlyph = 1;
+        duel.PatternBar.PatternGlyphObj.transform.localPosition = Vector3.zero;
+        ToDuel();
+        Press(true);
+        Run("wait 0.5");
+        Assert.True(On(CloseUp + "/PlayerWin"));
     }
 
     [Fact]

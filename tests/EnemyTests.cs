@@ -93,6 +93,11 @@ public class EnemyTests : GameTest
         Run("wait 1.1");
         Assert.Equal(2, HP);
         Assert.Equal("no contact: the pair is ignored", Engine.Contact(red, hit, Vector2.zero, true));
+
+        int stones = Roots("Stone(Clone)").Count;
+        Run("wait 0.5", "touch Player/Red/Collider " + Brave, "wait 0.5");
+        Assert.Equal(3, Count("audio: Stage/BraveLemur/Lemur plays once BraveLemurThrow"));
+        Assert.Equal(stones, Roots("Stone(Clone)").Count);
     }
 
     [Fact]

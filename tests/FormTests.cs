@@ -83,6 +83,22 @@ public class FormTests : GameTest
     }
 
     [Fact]
+    public void AShotDoesNotCutTheSpikeThatFollowsItAndAHitDuringTheSpikeReturnsToRunning()
+    {
+        Play("move Player 30 1");
+        Action.HurtInvulerabilityInSecond = 0.5f;
+        PlayerAnimation red = Get<PlayerAnimation>("Player/Red");
+        Run("tap Camera/HUD specialBtnBegin", "tap Camera/HUD specialBtnRelease", "touch Player/Red/Collider Stage/Spike", "wait 0.5");
+        Assert.Equal(PlayerAnimationState.STATE_SPIKE, red.State);
+
+        Run("touch Player/Red/Collider Stage/StupidLemur", "wait 0.1");
+        Assert.Equal(PlayerAnimationState.STATE_HURT, red.State);
+        Assert.Equal(1, HP);
+        Run("wait 2.5");
+        Assert.Equal(PlayerAnimationState.STATE_RUNNING, red.State);
+    }
+
+    [Fact]
     public void ATunnelTooSmallForTheFormStopsThePlayerUntilTheFormFitsOrDigs()
     {
         Play("move Player 54 1", "touch Player/Red/Collider Stage/TunnelMedium", "wait 0.1");

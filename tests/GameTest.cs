@@ -20,7 +20,7 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
         Restart();
     }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Handlers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -49,13 +50,14 @@ public class MapTests : GameTest
     [Fact]
     public void J4_AnAreaButtonOpensThePregamePopupWhoseStepsSlideAndStartGoesToTheStage()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         ToMap();
         Run("tap MapCanvas/Map/AreaBtns/AreaBtn1 OnBtnPressed", "wait 0.1");
         Assert.Equal("Ready to run?", Text(Pregame + "/UI/TitleText"));
         Assert.Equal("Keep 3 hearts", Text(Pregame + "/UI/StarReq2"));
         Assert.True(Find(Pregame + "/UI/StarReq1/Tick").activeSelf);
         Assert.False(Find(Pregame + "/UI/StarReq2/Tick").activeSelf);
-        Assert.Equal(new Vector3(120, 4, 0), Find(Pregame + "/UI/StarReq2/HeartIcon").transform.localPosition);
+        Assert.Equal(new Vector3(120, 4.5f, 0), Find(Pregame + "/UI/StarReq2/HeartIcon").transform.localPosition);
         Assert.Equal(new Vector3(160, 4, 0), Find(Pregame + "/UI/StarReq3/ASPIcon").transform.localPosition);
 
         Run("tap " + Pregame + " Step2BtnPressed");
@@ -145,7 +147,7 @@ public class MapTests : GameTest
         {
             Transform box = container.GetChild(i);
             Assert.Equal(names[i], box.Find("NameText").GetComponent<Text>().text);
-            Assert.Equal(240f - 80 * i, box.localPosition.y);
+            Assert.Equal(160f - 80 * i, box.localPosition.y);
             Assert.Equal("<size=15>x</size>" + (i == 1 ? 2 : 0), box.Find("CountText").GetComponent<Text>().text);
         }
         Assert.Equal("One more heart", container.GetChild(1).Find("DescText").GetComponent<Text>().text);

@@ -28,6 +28,8 @@ public class StageTests : GameTest
 
         Run("move Player 20 1", "wait 1");
         Assert.Equal(camX, X("Camera"));
+        Run("move Player 20 4.5", "wait 1");
+        Assert.InRange(Find("Camera").transform.position.y, 2f, 3f);
         Assert.NotNull(Find("Camera/StaticCanvas/SpeedLine(Clone)"));
         Assert.True(Printed("log: Create Speed Line"));
     }
@@ -63,10 +65,12 @@ public class StageTests : GameTest
     {
         ToStage(2);
         Run("wait 3.1", "move Player 30 1");
-        for (int i = 0; i < 3; i++) Run("touch Player/Red/Collider Stage/Spike", "wait 1.1");
+        for (int i = 0; i < 2; i++) Run("touch Player/Red/Collider Stage/Spike", "wait 1.1");
+        Run("tap Camera/HUD PurpleBtnPressed", "touch Player/Red/Collider Stage/Spike", "wait 1.1");
         Assert.Equal(0, HP);
+        Assert.Equal(MONKEY_STATE.DEAD, Get<PlayerAction>("Player").getMonkeyState());
         Assert.False(Find("Player/GroundCollider").activeSelf);
-        Assert.Equal(10f, Get<Rigidbody2D>("Player").velocity.y);
+        Assert.Equal(new Vector2(-3, 10), Get<Rigidbody2D>("Player").velocity);
         Assert.True(Printed("audio: Player plays once Die"));
 
         Run("move Player 30 -11", "wait 0.1");
@@ -81,8 +85,10 @@ public class StageTests : GameTest
     public void HeartsFadeWhenLostAndFadeInWhenGainedButNotPastTheMaximum()
     {
         ToStage(2);
+        Image heart3 = Get<Image>("Camera/StaticCanvas/HeartContainer/Heart3");
+        heart3.color = new Color(1, 0.5f, 0.5f, 1);
         Run("wait 3.1", "move Player 30 1", "touch Player/Red/Collider Stage/Spike", "wait 0.6");
-        Assert.Equal(0f, Get<Image>("Camera/StaticCanvas/HeartContainer/Heart3").color.a);
+        Assert.Equal(new Color(1, 0.5f, 0.5f, 0), heart3.color);
 
         Run("move Player 35 1", "touch Player/Red/Collider Stage/Heart", "wait 0.6");
         Assert.Equal(1f, Get<Image>("Camera/StaticCanvas/HeartContainer/Heart3").color.a);

@@ -114,6 +114,7 @@ namespace UnityEngine
                 double az = Math.Atan2(2.0 * (w * z + x * y), 1.0 - 2.0 * (x * x + z * z));
                 return new Vector3(Degrees(ax), Degrees(ay), Degrees(az));
             }
+            set { this = Euler(value.x, value.y, value.z); }
         }
 
         static float Degrees(double radians)
@@ -121,18 +122,6 @@ namespace UnityEngine
             double d = radians * 180.0 / Math.PI;
             if (d < 0) d += 360.0;
             return (float)d;
-        }
-
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            Vector3 f = fromDirection; f.Normalize();
-            Vector3 t = toDirection; t.Normalize();
-            Vector3 c = new Vector3(f.y * t.z - f.z * t.y, f.z * t.x - f.x * t.z, f.x * t.y - f.y * t.x);
-            float d = f.x * t.x + f.y * t.y + f.z * t.z;
-            Quaternion q = new Quaternion(c.x, c.y, c.z, 1 + d);
-            float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-            if (n < 1e-6f) { q = identity; n = 1; }
-            x = q.x / n; y = q.y / n; z = q.z / n; w = q.w / n;
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
@@ -218,7 +207,6 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static float Clamp01(float v) { return v < 0 ? 0 : (v > 1 ? 1 : v); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     }

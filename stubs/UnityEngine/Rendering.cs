@@ -1,13 +1,8 @@
-// Stand-in for the game engine's rendering types (UnityEngine): renderers, sprites, materials,
+// Stand-in for the game engine's rendering types (UnityEngine): renderers, sprites,
 // particle systems and the camera. Nothing is drawn; a renderer counts as visible while it is
 // enabled on an active object (no camera culling).
 namespace UnityEngine
 {
-    public class Material
-    {
-        public Color color = Color.white;
-    }
-
     public class Sprite : Object
     {
         internal Rect _rect;

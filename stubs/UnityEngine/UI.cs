@@ -6,10 +6,8 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         [SerializeField] internal Color _color = Color.white;
-        readonly Material _material = new Material();
 
         public Color color { get { return _color; } set { _color = value; } }
-        public Material material { get { return _material; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
