@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using Handlers;
 
 /// <summary>
 /// attach to the entire buttons controller gameobject.
@@ -363,8 +364,8 @@ public class BtnBehaviour : CEMBase
 		_transitionMgr = GameObject.FindGameObjectWithTag("ControlCenter").GetComponent<TransitionManager>();
 		_worldConstants = GameObject.FindGameObjectWithTag("Constants").GetComponent<WorldConstants>();
 
-		// Transition state 4 selects the stage mode (1); every other state selects endless (2).
-		int gamemode = (_transitionMgr.State == 4) ? 1 : 2;
+		// The game state selects the stage mode (1); every other state selects endless (2).
+		int gamemode = (_transitionMgr.State == GameStates.Game) ? 1 : 2;
 		SetGameMode(gamemode);
 
 		SetBtnSpr(MONKEY_STATE.RED_NORMAL);
@@ -631,7 +632,7 @@ public class BtnBehaviour : CEMBase
 			Time.timeScale = 0;
 			// Stage mode shows game over. Endless has no loss screen, so death shows the result
 			// screen and slides the HUD out.
-			if (_transitionMgr.State == 4) {
+			if (_transitionMgr.State == GameStates.Game) {
 				CreateGameOverMenu();
 			} else {
 				CreateEndlessResultMenu();
@@ -856,8 +857,7 @@ public class BtnBehaviour : CEMBase
 		// Player input is suppressed before the scene change so the player does not act during the
 		// transition.
 		_paScript.SuppressForTransition();
-		// Transition state 3 is where ReturnToMenu sends the game.
-		_transitionMgr.JumpToState(3);
+		_transitionMgr.JumpToState(GameStates.Map);
 	}
 	
 	public void RestartGame()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Handlers;
 
 public class IntroController : MonoBehaviour {
     public bool HasIntroCompleted;
@@ -16,14 +17,14 @@ public class IntroController : MonoBehaviour {
 	    if (HasIntroCompleted && !_hasTransitionStarted) {
 	        _hasTransitionStarted = true;
 	        //Move onto the main menu
-	        _transitionMgr.JumpToState(2);
+	        _transitionMgr.JumpToState(GameStates.Menu);
 	    }
 	}
 
     public void SkipBtnClicked() {
         HasIntroCompleted = true;
         _hasTransitionStarted = true;
-        _transitionMgr.JumpToState(2);
+        _transitionMgr.JumpToState(GameStates.Menu);
         GetComponent<Animator>().StopPlayback();
     }
 }

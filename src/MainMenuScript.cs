@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Handlers;
 
 public class MainMenuScript : CEMBase {	
     public float ScaleMag;
@@ -46,10 +47,10 @@ public class MainMenuScript : CEMBase {
 
         if (pData.IsFirstStarted) {
             //Go to the Tutorial Tap to Jump Animation State
-            _transitionMgr.JumpToState(4, 1);
+            _transitionMgr.JumpToState(GameStates.Game, 1);
         } else {
             //Go directly to Level State
-            _transitionMgr.JumpToState(3);
+            _transitionMgr.JumpToState(GameStates.Map);
         }
         
         _analyticMgr.AnalyticPlayBtnPressed();
