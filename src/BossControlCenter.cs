@@ -72,10 +72,10 @@ public class BossControlCenter : MonoBehaviour {
         SpawnNewLoopObj(ref CurrPlatformObj, LoopPlatformObj, ref _platformObjList);
 
         _btnBehaviour = GameObject.FindGameObjectWithTag("UIBtnController").GetComponent<BtnBehaviour>();
-        _btnBehaviour.CloseUpScreenObj = Instantiate(BossCloseUpObj) as GameObject;
-        _btnBehaviour.ATBPatternObj = Instantiate(ATBPatternObj) as GameObject;
-        _btnBehaviour.ATBNormalResObj = Instantiate(ATBNormalResObj) as GameObject;
-        _btnBehaviour.ATBClimaxResObj = Instantiate(ATBClimaxResObj) as GameObject;
+        _btnBehaviour.CloseUpScreenObj = Instantiate(BossCloseUpObj);
+        _btnBehaviour.ATBPatternObj = Instantiate(ATBPatternObj);
+        _btnBehaviour.ATBNormalResObj = Instantiate(ATBNormalResObj);
+        _btnBehaviour.ATBClimaxResObj = Instantiate(ATBClimaxResObj);
     }
     /// <summary>
     /// Only raises the camera ceiling to 5; the fight proper begins in Update once the warning has
@@ -159,7 +159,7 @@ public class BossControlCenter : MonoBehaviour {
         SectionData sectionData = currObj.GetComponent<SectionData>();
         originalPos.x += sectionData.SectionWidth;
 
-        GameObject newBgObj = Instantiate(srcObj) as GameObject;
+        GameObject newBgObj = Instantiate(srcObj);
         newBgObj.transform.position = originalPos;
         // Passing true keeps the world position just set, so the section lines up no matter how
         // the parent is transformed.

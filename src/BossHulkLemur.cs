@@ -493,7 +493,7 @@ public class BossHulkLemur : MonoBehaviour
 		_throwNum = 0;
 		// This compares the two lists themselves rather than their entries at ListIdx.
 		if (MinStoneThrew != MaxStoneThrew) {
-			_throwNum = Mathf.RoundToInt (UnityEngine.Random.Range (MinStoneThrew [ListIdx], MaxStoneThrew [ListIdx] + 1));
+			_throwNum = UnityEngine.Random.Range (MinStoneThrew [ListIdx], MaxStoneThrew [ListIdx] + 1);
 		} else {
 			_throwNum = MinStoneThrew [ListIdx];
 		}
@@ -511,7 +511,7 @@ public class BossHulkLemur : MonoBehaviour
 			// Random.Range with int arguments excludes the upper bound, so _stackNum falls in
 			// 1.._throwNum-1 when _throwNum is above 1; with _throwNum of 1 it returns 1, which
 			// makes the stack start on the first rock.
-			_stackNum = Mathf.RoundToInt (UnityEngine.Random.Range (1, _throwNum));
+			_stackNum = UnityEngine.Random.Range (1, _throwNum);
 		}
 
 		_isThrowingStack = false;
@@ -564,7 +564,7 @@ public class BossHulkLemur : MonoBehaviour
 
 	void CreateRock (Vector3 targetPos, Vector3 fromPos, HULK_THROW_TYPE type, int depthAdd, float addSpeed = 0f)
 	{
-		GameObject rockObj = (GameObject)Instantiate (HulkRockObj);
+		GameObject rockObj = Instantiate (HulkRockObj);
 		Vector3 position = fromPos;
 
 		rockObj.transform.SetParent (transform.parent, true);

@@ -386,8 +386,8 @@ public class BtnBehaviour : CEMBase
 			_blueBtn.SetActive(false);
 			_yellowBtn.SetActive(false);
 			_purpleBtn.SetActive(false);
-			_specialBtn.gameObject.SetActive(false);
-			_jumpBtn.gameObject.SetActive(false);
+			_specialBtn.SetActive(false);
+			_jumpBtn.SetActive(false);
 
 			_tutorialContainer.SetActive(true);
 		}
@@ -683,7 +683,7 @@ public class BtnBehaviour : CEMBase
 	{
 		if(_activePauseMenu == null)
 		{
-			_activePauseMenu = Instantiate(PauseMenuObj) as GameObject;
+			_activePauseMenu = Instantiate(PauseMenuObj);
 			_activePauseMenu.transform.SetParent(this.transform, false);
 			
 			// set the call back functions
@@ -700,7 +700,7 @@ public class BtnBehaviour : CEMBase
 	{
 		if(_activePauseMenu == null)
 		{
-			_activePauseMenu = Instantiate(EndlessPauseMenu) as GameObject;
+			_activePauseMenu = Instantiate(EndlessPauseMenu);
 			_activePauseMenu.transform.SetParent(this.transform, false);
 				
 			// set the call back functions
@@ -719,7 +719,7 @@ public class BtnBehaviour : CEMBase
 	{
 		if(_activePauseMenu == null)
 		{
-			_activePauseMenu = Instantiate(GameOverMenuObj) as GameObject;
+			_activePauseMenu = Instantiate(GameOverMenuObj);
 			_activePauseMenu.transform.SetParent(this.transform, false);
 			
 			// set the call back functions
@@ -738,7 +738,7 @@ public class BtnBehaviour : CEMBase
 	{
 		if(_activePauseMenu == null)
 		{
-			_activePauseMenu = Instantiate(WinGameMenuObj) as GameObject;
+			_activePauseMenu = Instantiate(WinGameMenuObj);
 			_activePauseMenu.transform.SetParent(this.transform, false);
 			
 			// set the call back functions
@@ -778,7 +778,7 @@ public class BtnBehaviour : CEMBase
 	{
 		if(_activePauseMenu == null)
 		{
-			_activePauseMenu = Instantiate(EndlessResultMenuObj) as GameObject;
+			_activePauseMenu = Instantiate(EndlessResultMenuObj);
 			_activePauseMenu.transform.SetParent(this.transform, false);
 			
 			// set the call back functions

@@ -42,7 +42,7 @@ public class EatableItemBase : MonoBehaviour
 
     public virtual void Eat()
     {
-        _particleInstance = Instantiate(EatParticle) as GameObject;
+        _particleInstance = Instantiate(EatParticle);
         // The particles are parented to the item, so they move with it and are destroyed with it.
         _particleInstance.transform.parent = transform;
         _particleInstance.transform.localPosition = new Vector3(ParticleOffsetX, ParticleOffsetY, 0.0f);

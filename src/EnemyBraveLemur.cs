@@ -189,7 +189,7 @@ public class EnemyBraveLemur : EnemyBase
             stoneVelocity.x *= -1.0f;
         }
 
-        GameObject stoneObj = Instantiate(StonePrefab) as GameObject;
+        GameObject stoneObj = Instantiate(StonePrefab);
         stoneObj.GetComponent<Rigidbody2D>().velocity = stoneVelocity;
 
         Vector3 stonePos = transform.position;

@@ -117,7 +117,7 @@ public class EnemySlyLemur : EnemyBase
 
             _hasDropBanana = true;
 
-            GameObject banana = Instantiate(_bananaPrefab) as GameObject;
+            GameObject banana = Instantiate(_bananaPrefab);
             BananaFlight bf = banana.GetComponent<BananaFlight>();
 
             mAudioSrc.PlayOneShot(mEnemyConstants.EnemySlyLemurThrow);

@@ -29,7 +29,7 @@ public class InventoryMenuScript : Popup {
 			List<Item> mList = mData.GetItemListOfOrder(key); 
 			if(mList != null ) {
 				foreach(Item item in mList) {
-					GameObject gObj = GameObject.Instantiate(InventoryObj) as GameObject;
+					GameObject gObj = GameObject.Instantiate(InventoryObj);
 					RectTransform rt = gObj.GetComponent<RectTransform>();
 					rt.SetParent(InventoryContainerObj.transform, false);
 					// The first box is shifted down by half its height so its top edge, not its

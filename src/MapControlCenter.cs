@@ -135,7 +135,7 @@ public class MapControlCenter : MonoBehaviour {
 	public void OpenPregameUI(int stageId) {
 		// Ignored while another popup is open, so repeated taps do not stack popups.
 		if(_activeUI == null) {
-			_activeUI = Instantiate(PreGameUI) as GameObject;
+			_activeUI = Instantiate(PreGameUI);
 			_activeUI.transform.SetParent(PopupLayer.transform, false);
 			PregameUIScript pUI = _activeUI.GetComponent<PregameUIScript>();
 			pUI.SetStageId(stageId);
@@ -159,7 +159,7 @@ public class MapControlCenter : MonoBehaviour {
 
 	public void OpenSettingUI() {
 		if(_activeUI == null) {
-			_activeUI = Instantiate(SettingUI) as GameObject;
+			_activeUI = Instantiate(SettingUI);
 			// Unlike the other popups, the settings popup is parented to this object rather than
 			// PopupLayer.
 			_activeUI.transform.SetParent(transform, false);
@@ -190,7 +190,7 @@ public class MapControlCenter : MonoBehaviour {
 
 	public void OpenInventoryUI() {
 		if(_activeUI == null) {
-			_activeUI = Instantiate(InventoryUI) as GameObject;
+			_activeUI = Instantiate(InventoryUI);
 			_activeUI.transform.SetParent(PopupLayer.transform, false);
 			InventoryMenuScript iUI = _activeUI.GetComponent<InventoryMenuScript>();
 			iUI.CPDelegate = new void_cbfunc_void(ClosePopup);
@@ -199,7 +199,7 @@ public class MapControlCenter : MonoBehaviour {
 
 	public void OpenShopUI() {
 		if(_activeUI == null) {
-			_activeUI = Instantiate(ShopUI) as GameObject;
+			_activeUI = Instantiate(ShopUI);
 			_activeUI.transform.SetParent(PopupLayer.transform, false);
 			ShopMenuScript shopUI = _activeUI.GetComponent<ShopMenuScript>();
 			shopUI.CPDelegate = new void_cbfunc_void(ClosePopup);
@@ -213,7 +213,7 @@ public class MapControlCenter : MonoBehaviour {
 		if(_activeUI != null) {
 			CloseActivePopup();
 		}
-		_activeUI = Instantiate(GameStatisticUI) as GameObject;
+		_activeUI = Instantiate(GameStatisticUI);
 		_activeUI.transform.SetParent(PopupLayer.transform, false);
 		GameStatistic gsUI = _activeUI.GetComponent<GameStatistic>();
 		gsUI.CPDelegate = new void_cbfunc_void(ClosePopup);

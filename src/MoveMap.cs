@@ -59,7 +59,7 @@ public class MoveMap : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragH
 	
 	public void OnDrag (PointerEventData eventData)
 	{
-		Vector3 delta = (Vector3)eventData.delta;
+		Vector3 delta = eventData.delta;
 		transform.localPosition += delta;
 		BoundMap();
 	}

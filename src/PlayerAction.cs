@@ -1085,7 +1085,7 @@ public class PlayerAction : GameObjBase
         if (_shootTC == 0)
         {
             // Bullets spawn at this object's position and play sounds through this AudioSource.
-            var bullet = (GameObject) GameObject.Instantiate(BulletPrefab);
+            var bullet = GameObject.Instantiate(BulletPrefab);
             bullet.transform.position = transform.position;
             bullet.GetComponent<BulletFlight>().PlaySfxCB = this.PlaySfx;
             // Sets the cooldown that CEMUpdate counts down.
