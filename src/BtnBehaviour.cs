@@ -425,10 +425,9 @@ public class BtnBehaviour : CEMBase
 
 		if(_IsTutorial)
 		{
-			int ttState = _tutorialState;
 			// Blue is accepted only at tutorial step 4. Unpausing first lets the timeScale check
 			// below pass.
-			if(ttState == 4)
+			if(_tutorialState == 4)
 			{
 				Time.timeScale = 1;
 				TutorialOrder[_tutorialState].SetActive(false);
@@ -459,9 +458,8 @@ public class BtnBehaviour : CEMBase
 
 		if(_IsTutorial)
 		{
-			int ttState = _tutorialState;
 			// Purple is accepted only at tutorial step 10.
-			if(ttState == 10)
+			if(_tutorialState == 10)
 			{
 				Time.timeScale = 1;
 				TutorialOrder[_tutorialState].SetActive(false);
@@ -491,9 +489,8 @@ public class BtnBehaviour : CEMBase
 
 		if(_IsTutorial)
 		{
-			int ttState = _tutorialState;
 			// Yellow is accepted only at tutorial step 7.
-			if(ttState == 7)
+			if(_tutorialState == 7)
 			{
 				Time.timeScale = 1;
 				TutorialOrder[_tutorialState].SetActive(false);

@@ -160,7 +160,7 @@ public class FinalRoundScript : MonoBehaviour {
         res.SetImageSpr( hasWon ? WinResImg : LoseResImg );
         res.ShowCompletedCB = ShowCompleted;
         res.ResolutionCompletedCB = ResolutionCompleted;
-        res.ResolutionIn( hasWon ? false : true );
+        res.ResolutionIn( !hasWon );
     }
 
     /// <summary>

@@ -34,8 +34,7 @@ public class InventoryBox : MonoBehaviour
 		_nameText.GetComponent<Text>().text = _item.NameStr;
 		_descText.GetComponent<Text>().text = _item.FunctionStr;
 		PlayerData mData = PlayerData.GetInstance();
-		string ReturnStr = string.Format(CountFormat, mData.getInventoryCount(_item.ItemId));
-		_countText.GetComponent<Text>().text = ReturnStr;
+		_countText.GetComponent<Text>().text = string.Format(CountFormat, mData.getInventoryCount(_item.ItemId));
 	}
 
 	/// <summary>

@@ -138,7 +138,7 @@ public class PatternBarScript : MonoBehaviour {
         for (int i = 0; i < cnt; i++) {
             int glyphId = glyphIdList[i];
             GameObject obj = GameObject.Instantiate(PatternGlyphObj);
-            obj.GetComponent<PatternGlyphScript>().Init(glyphId, CurrIconSprs[glyphId], PendingIconSprs[glyphId], (i == 0) ? true : false);
+            obj.GetComponent<PatternGlyphScript>().Init(glyphId, CurrIconSprs[glyphId], PendingIconSprs[glyphId], i == 0);
             obj.transform.SetParent(TimeBarMask.transform, false);
             _activeGlyphList.Add(obj);
         }

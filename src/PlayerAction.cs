@@ -1296,8 +1296,7 @@ public class PlayerAction : GameObjBase
     {
         foreach (var entry in _colliderMap)
         {
-            var _collider = entry.Value;
-            _collider.SetActive(value); 
+            entry.Value.SetActive(value);
         }
     }
 
@@ -1307,18 +1306,15 @@ public class PlayerAction : GameObjBase
         // tags never pass.
         if (tunnelTag == "TunnelMedium")
         {
-            return ((_monkeyState == MONKEY_STATE.YELLOW_DIG || _monkeyState == MONKEY_STATE.YELLOW_NORMAL)
-            ? true : false);
+            return _monkeyState == MONKEY_STATE.YELLOW_DIG || _monkeyState == MONKEY_STATE.YELLOW_NORMAL;
         }
         else if (tunnelTag == "TunnelSmall")
         {
-            return ((_monkeyState == MONKEY_STATE.YELLOW_DIG)
-            ? true : false);
+            return _monkeyState == MONKEY_STATE.YELLOW_DIG;
         }
         else if (tunnelTag == "TunnelBig")
         {
-            return ((_monkeyState != MONKEY_STATE.PURPLE_CRUSH && _monkeyState != MONKEY_STATE.PURPLE_NORMAL)
-            ? true : false);
+            return _monkeyState != MONKEY_STATE.PURPLE_CRUSH && _monkeyState != MONKEY_STATE.PURPLE_NORMAL;
         }
 
         return false;

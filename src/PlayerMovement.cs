@@ -184,10 +184,7 @@ public class PlayerMovement : GameObjBase {
 
         // When nothing is hit the collider is null, so only a real hit closer than the tolerance
         // counts.
-        if (hit.distance < tolerance && hit.collider != null)
-            return true;
-        else
-            return false;
+        return hit.distance < tolerance && hit.collider != null;
     }
 
     public void StopMovement(STUCK_TYPE StuckType)
@@ -489,9 +486,7 @@ public class PlayerMovement : GameObjBase {
 	public void Glide()
 	{
 		_state = MOVEMENT_STATE.STATE_GLIDE;
-		Vector2 newVelocity = _playerRigidBody.velocity;
-		newVelocity.Set(0.0f, 0.0f);
-		_playerRigidBody.velocity = newVelocity;
+		_playerRigidBody.velocity = Vector2.zero;
         _playerRigidBody.gravityScale = FlyGravityScale;
 	}
 
@@ -504,11 +499,9 @@ public class PlayerMovement : GameObjBase {
     {
         Debug.Log("Start Dying");
         ResetGravity();
-        Vector2 deadVelocity = _playerRigidBody.velocity;
 		// The death launch sends the player up and back (−3, 10) with half gravity, and the ground
 		// collider is turned off so the body falls through the level.
-		deadVelocity.Set(-3.0f, 10.0f);
-        _playerRigidBody.velocity = deadVelocity;
+        _playerRigidBody.velocity = new Vector2(-3.0f, 10.0f);
         _playerRigidBody.gravityScale = 0.5f;
         GroundCollider.SetActive(false);
         _isDead = true;
@@ -516,9 +509,7 @@ public class PlayerMovement : GameObjBase {
 
     public void Dig()
     {
-        Vector2 newVelocity = _playerRigidBody.velocity;
-        newVelocity.Set(0, 0);
-        _playerRigidBody.velocity = newVelocity;
+        _playerRigidBody.velocity = Vector2.zero;
     }
 
 
@@ -526,9 +517,7 @@ public class PlayerMovement : GameObjBase {
     {
         Vector3 data = angle * force;
         Debug.Log("Propel " + data);
-        Vector2 newVelocity = _playerRigidBody.velocity;
-        newVelocity.Set(0, 0);
-        _playerRigidBody.velocity = newVelocity;
+        _playerRigidBody.velocity = Vector2.zero;
         AddForce(data.x, data.y);
         _maxPropelVelocityX = maxPropelVelocityX;
         _isPropel = true;
