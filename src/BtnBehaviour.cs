@@ -175,9 +175,6 @@ public class BtnBehaviour : CEMBase
 		_isCountdownCompleted = false;
 		_startedCountdown = false;
 		
-		_isCountdownCompleted = false;
-		_startedCountdown = false;
-		
 		_animator = GetComponent<Animator>();
 
 		_isDisabled = false;

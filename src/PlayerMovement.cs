@@ -403,7 +403,7 @@ public class PlayerMovement : GameObjBase {
     {
         if (coll.tag == "BreakableGrass" || coll.tag == "BreakableWood" || coll.tag == "RockTerrain"
 			|| coll.tag == "WoodBarrier" || coll.tag == "RockBarrier"
-            || coll.tag == "Spike" || coll.tag == "Enemy" || coll.tag == "EndPoint" || coll.tag == "Banana" || coll.tag == "DragDeath" || coll.tag == "EndPoint" || coll.tag == "Heart" || coll.tag == "ASP" || coll.tag == "BossTrigger" || coll.tag == "HulkShooting" )
+            || coll.tag == "Spike" || coll.tag == "Enemy" || coll.tag == "EndPoint" || coll.tag == "Banana" || coll.tag == "DragDeath" || coll.tag == "Heart" || coll.tag == "ASP" || coll.tag == "BossTrigger" || coll.tag == "HulkShooting" )
         {
             // A propelling player breaks every interactive object under the grass parent instead
             // of reporting the trigger.
@@ -428,7 +428,7 @@ public class PlayerMovement : GameObjBase {
     {
         if (coll.tag == "BreakableGrass" || coll.tag == "BreakableWood" || coll.tag == "RockTerrain"
             || coll.tag == "WoodBarrier" || coll.tag == "RockBarrier"
-            || coll.tag == "Spike" || coll.tag == "Enemy" || coll.tag == "EndPoint" || coll.tag == "Banana" || coll.tag == "EndPoint" || coll.tag == "Heart" || coll.tag == "ASP" || coll.tag == "BossTrigger" || coll.tag == "HulkShooting") 
+            || coll.tag == "Spike" || coll.tag == "Enemy" || coll.tag == "EndPoint" || coll.tag == "Banana" || coll.tag == "Heart" || coll.tag == "ASP" || coll.tag == "BossTrigger" || coll.tag == "HulkShooting") 
         {
             _paScript.LeaveTrigger(coll);
         }
