@@ -265,8 +265,8 @@ public class PatternBarScript : MonoBehaviour {
         }
         //Update count down
         float time = _timeLimit - _ctime;
-        double truncttedTime = Math.Round( time, 2 );
-        TimeBarText.text = string.Format(_countdownFormat, truncttedTime);
+        double roundedTime = Math.Round( time, 2 );
+        TimeBarText.text = string.Format(_countdownFormat, roundedTime);
 
         //Update time bar
         Vector3 pos = TimeBarObj.transform.localPosition;

@@ -104,7 +104,7 @@ public class PlayerAction : GameObjBase
     //------------------
 
     // Suppress input while transitioning
-    bool _isRestart;
+    bool _isSuppressed;
 
     // stuck variables
     STUCK_TYPE _stuckType;
@@ -156,7 +156,7 @@ public class PlayerAction : GameObjBase
         _shootTC = 0;
         _isDigPressed = false;
         _hasWon = false;
-        _isRestart = false;
+        _isSuppressed = false;
 
         _switchParticle1 = SwitchParticleObj.GetComponent<ParticleSystem>();
         _switchParticle2 = SwitchParticleObj.GetComponentInChildren<ParticleSystem>();
@@ -384,7 +384,7 @@ public class PlayerAction : GameObjBase
 
         // Fly drain, recharge, hurt timer and shoot cooldown all freeze after winning or while a
         // transition runs.
-        if (_hasWon || _isRestart)
+        if (_hasWon || _isSuppressed)
             return;
 
         switch (_monkeyState) 
@@ -692,64 +692,64 @@ public class PlayerAction : GameObjBase
                 {
                     // Only the single enabled form becomes the active collider and animator;
                     // disabled forms never overwrite them.
-                    setEnableSR(_redMonkey, true);
-                    setEnableSR(_blueMonkey, false);
-                    setEnableSR(_blueMonkeyFly, false);
-                    setEnableSR(_yellowMonkey, false);
-                    setEnableSR(_yellowMonkeyDig, false);
-                    setEnableSR(_purpleMonkey, false);
+                    setEnableMonkey(_redMonkey, true);
+                    setEnableMonkey(_blueMonkey, false);
+                    setEnableMonkey(_blueMonkeyFly, false);
+                    setEnableMonkey(_yellowMonkey, false);
+                    setEnableMonkey(_yellowMonkeyDig, false);
+                    setEnableMonkey(_purpleMonkey, false);
                     break;
                 }
                 case MONKEY_STATE.BLUE_NORMAL:
                 {
-                    setEnableSR(_redMonkey, false);
-                    setEnableSR(_blueMonkey, true);
-                    setEnableSR(_blueMonkeyFly, false);
-                    setEnableSR(_yellowMonkey, false);
-                    setEnableSR(_yellowMonkeyDig, false);
-                    setEnableSR(_purpleMonkey, false);
+                    setEnableMonkey(_redMonkey, false);
+                    setEnableMonkey(_blueMonkey, true);
+                    setEnableMonkey(_blueMonkeyFly, false);
+                    setEnableMonkey(_yellowMonkey, false);
+                    setEnableMonkey(_yellowMonkeyDig, false);
+                    setEnableMonkey(_purpleMonkey, false);
                     break;
                 }
                 case MONKEY_STATE.BLUE_GLIDE:
                 case MONKEY_STATE.BLUE_FLY:
                 {
-                    setEnableSR(_redMonkey, false);
-                    setEnableSR(_blueMonkey, false);
-                    setEnableSR(_blueMonkeyFly, true);
-                    setEnableSR(_yellowMonkey, false);
-                    setEnableSR(_yellowMonkeyDig, false);
-                    setEnableSR(_purpleMonkey, false);
+                    setEnableMonkey(_redMonkey, false);
+                    setEnableMonkey(_blueMonkey, false);
+                    setEnableMonkey(_blueMonkeyFly, true);
+                    setEnableMonkey(_yellowMonkey, false);
+                    setEnableMonkey(_yellowMonkeyDig, false);
+                    setEnableMonkey(_purpleMonkey, false);
                     break;
                 }
                 case MONKEY_STATE.YELLOW_NORMAL:
                 {
-                    setEnableSR(_redMonkey, false);
-                    setEnableSR(_blueMonkey, false);
-                    setEnableSR(_blueMonkeyFly, false);
-                    setEnableSR(_yellowMonkey, true);
-                    setEnableSR(_yellowMonkeyDig, false);
-                    setEnableSR(_purpleMonkey, false);
+                    setEnableMonkey(_redMonkey, false);
+                    setEnableMonkey(_blueMonkey, false);
+                    setEnableMonkey(_blueMonkeyFly, false);
+                    setEnableMonkey(_yellowMonkey, true);
+                    setEnableMonkey(_yellowMonkeyDig, false);
+                    setEnableMonkey(_purpleMonkey, false);
                     break;
                 }
                 case MONKEY_STATE.YELLOW_DIG:
                 {
-                    setEnableSR(_redMonkey, false);
-                    setEnableSR(_blueMonkey, false);
-                    setEnableSR(_blueMonkeyFly, false);
-                    setEnableSR(_yellowMonkey, false);
-                    setEnableSR(_yellowMonkeyDig, true);
-                    setEnableSR(_purpleMonkey, false);
+                    setEnableMonkey(_redMonkey, false);
+                    setEnableMonkey(_blueMonkey, false);
+                    setEnableMonkey(_blueMonkeyFly, false);
+                    setEnableMonkey(_yellowMonkey, false);
+                    setEnableMonkey(_yellowMonkeyDig, true);
+                    setEnableMonkey(_purpleMonkey, false);
                     break;
                 }
                 case MONKEY_STATE.PURPLE_NORMAL:
                 case MONKEY_STATE.PURPLE_CRUSH:
                 {
-                    setEnableSR(_redMonkey, false);
-                    setEnableSR(_blueMonkey, false);
-                    setEnableSR(_blueMonkeyFly, false);
-                    setEnableSR(_yellowMonkey, false);
-                    setEnableSR(_yellowMonkeyDig, false);
-                    setEnableSR(_purpleMonkey, true);
+                    setEnableMonkey(_redMonkey, false);
+                    setEnableMonkey(_blueMonkey, false);
+                    setEnableMonkey(_blueMonkeyFly, false);
+                    setEnableMonkey(_yellowMonkey, false);
+                    setEnableMonkey(_yellowMonkeyDig, false);
+                    setEnableMonkey(_purpleMonkey, true);
                     break;
                 }
                 case MONKEY_STATE.DEAD:
@@ -766,7 +766,7 @@ public class PlayerAction : GameObjBase
         }
     }
 
-    void setEnableSR(GameObject target, bool isEnable)
+    void setEnableMonkey(GameObject target, bool isEnable)
     {
         target.SetActive(isEnable);
 
@@ -1284,7 +1284,7 @@ public class PlayerAction : GameObjBase
 
     public void SuppressForTransition()
     {
-        _isRestart = true;
+        _isSuppressed = true;
         _pmScript.SuppressForTransition();
     }
 

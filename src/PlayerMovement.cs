@@ -62,7 +62,7 @@ public class PlayerMovement : GameObjBase {
     private bool _isPropel;
     private float _maxPropelVelocityX;
 
-    private bool _isRestart;
+    private bool _isSuppressed;
     private Vector2 _cacheVelocity;
     private Vector3 _cachePosition;
     private bool _hasStopped;
@@ -319,7 +319,7 @@ public class PlayerMovement : GameObjBase {
     {
         base.CEMUpdate();
 
-        if (_isRestart)
+        if (_isSuppressed)
         {
             return;
         }
@@ -534,7 +534,7 @@ public class PlayerMovement : GameObjBase {
     /// life.
     /// </summary>
     public void SuppressForTransition(){
-        _isRestart = true;
+        _isSuppressed = true;
     }
 
     public bool IsInAir
